@@ -1,0 +1,23 @@
+using Flurl.Http;
+using System;
+
+namespace BelriZo.Core.Dalrotia
+{
+    public static class FlurlExtension
+    {
+        private static string AssemblyName
+        {
+            get { return System.Reflection.Assembly.GetAssembly(typeof(BelriZo.Core.Dalrotia.FlurlExtension)).GetName().Name; }
+        }
+
+        private static string AssemblyVersion
+        {
+            get { return System.Reflection.Assembly.GetAssembly(typeof(BelriZo.Core.Dalrotia.FlurlExtension)).GetName().Version.ToString(4); }
+        }
+
+        public static IFlurlRequest WithDefaultUserAgent(this IFlurlRequest req)
+        {
+            return req.WithHeader("User-Agent", $"{AssemblyName}/{AssemblyVersion}");
+        }
+    }
+}
