@@ -13,7 +13,8 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
         public enum DecompressType
         {
             GZip,
-            Zlib
+            Zlib,
+            Utf8
         }
 
         private Compressed.DecompressType decompressType_;
@@ -32,15 +33,15 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
 
         /// <summary>
         /// Any source that is not a byte[] is ignored, leaving compressed_ null, and ToString then
-        /// returns "".
+        /// returns "". Utf8 marks bytes that are UTF-8 text and not compressed at all.
         /// </summary>
-        public static Compressed FromCompressed(object source, Compressed.DecompressType decomp = Compressed.DecompressType.GZip)
+        public static Compressed FromCompressed(object capsCompressed, Compressed.DecompressType decompressType = Compressed.DecompressType.GZip)
         {
             Compressed compressed = new Compressed();
-            if (source is byte[])
+            if (capsCompressed is byte[])
             {
-                compressed.decompressType_ = decomp;
-                compressed.compressed_ = (byte[]) source;
+                compressed.decompressType_ = decompressType;
+                compressed.compressed_ = (byte[]) capsCompressed;
             }
             return compressed;
         }
@@ -65,6 +66,9 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
                 case Compressed.DecompressType.Zlib:
                     stream = new DeflateStream(new MemoryStream(compressed), CompressionMode.Decompress);
                     break;
+
+                case Compressed.DecompressType.Utf8:
+                    return System.Text.Encoding.UTF8.GetString(compressed);
             }
             return GetString(ReadWholeStream(stream), 0, -1);
         }
