@@ -50,7 +50,8 @@ namespace BelriZo.Core.Dalrotia
         public virtual async Task<bool> RefreshAccessToken(CancellationToken cancellationToken)
         {
             
-            if (!string.IsNullOrWhiteSpace(await _config.GetRefreshToken(cancellationToken)))
+            var refreshToken = await _config.GetRefreshToken(cancellationToken);
+            if (!string.IsNullOrWhiteSpace(refreshToken))
             {
                 try
                 {
@@ -67,26 +68,27 @@ namespace BelriZo.Core.Dalrotia
                         })
                         .WithDefaultUserAgent()
                         .WithBasicAuth(_config.ClientId, string.Empty)
-                        .PostMultipartAsync(async e => e
+                        .PostMultipartAsync(e => e
                                 .AddString("grant_type", "refresh_token").AddString("scope", _config.Scopes)
-                                .AddString("refresh_token", await _config.GetRefreshToken(cancellationToken)),
+                                .AddString("refresh_token", refreshToken),
                             cancellationToken)
                         .ReceiveJson();
                     
                     if (statusCode == HttpStatusCode.OK)
                     {
-                        // The dynamic JSON result is an ExpandoObject, so the key check goes
-                        // through IDictionary. A null result or a missing key both count as an
-                        // empty response.
-                        if ((response as IDictionary<string, object>)?.ContainsKey("access_token") ?? false)
+                        // The dynamic JSON result is an ExpandoObject, so keys are read through
+                        // IDictionary. A null result or a missing key both count as an empty
+                        // response.
+                        var fields = response as IDictionary<string, object>;
+                        if (fields?.ContainsKey("access_token") ?? false)
                         {
                             Log.Information("Token refresh was successful.");
-                            await _config.SetAccessToken(response["access_token"] as string, cancellationToken);
-                            await _config.SetRefreshToken(response["refresh_token"] as string, cancellationToken);
+                            await _config.SetAccessToken(fields["access_token"] as string, cancellationToken);
+                            await _config.SetRefreshToken(fields["refresh_token"] as string, cancellationToken);
                             // The expiry is set one second early so the token is treated as
                             // expired slightly before the server's limit. For example, expires_in
                             // 3600 gives now plus 3599 seconds.
-                            var newExpirationTime = (DateTime.Now + TimeSpan.FromSeconds(Convert.ToInt32(response["expires_in"])-1));
+                            var newExpirationTime = (DateTime.Now + TimeSpan.FromSeconds(Convert.ToInt32(fields["expires_in"])-1));
                             _config.ExpirationTime = newExpirationTime;
                             return true;
                         }

@@ -15,12 +15,14 @@ namespace BelriZo.Core.Dalrotia
 
     /// <summary>
     /// Termination sets all eight low bits, so it overlaps Printers and Settings under a flag test.
+    /// AnyChanges is the listener key for every kind of data change.
     /// </summary>
     [Flags]
     public enum ChangeType
     {
         Printers = 0b1,
         Settings = 0b10,
+        AnyChanges = Printers | Settings,
         Termination = 0b11111111,
     }
 

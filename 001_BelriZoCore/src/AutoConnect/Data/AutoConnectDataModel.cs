@@ -1,10 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
+using System.Xml.Linq;
 using System.Xml.Serialization;
 using BelriZo.Core.AutoConnect.Data.Models;
 using BelriZo.Core.AutoConnect.Data.Retriever;
@@ -40,14 +42,28 @@ namespace BelriZo.Core.AutoConnect.Data
         }
 
         /// <summary>
-        /// Writes the whole entity, every list included, as indented UTF-8 XML.
+        /// Writes the whole entity, every list included, as indented UTF-8 XML. XmlSerializer
+        /// writes the Comment of the Generated base first; in the database it closes each row.
         /// </summary>
         public static string SerializeDeep(RootEntity entity)
         {
+            var document = new XDocument();
+            using (var writer = document.CreateWriter())
+            {
+                Serializer.Serialize(writer, entity);
+            }
+
+            foreach (var comment in document.Descendants("Comment").Where(e => e.PreviousNode == null).ToList())
+            {
+                var row = comment.Parent!;
+                comment.Remove();
+                row.Add(comment);
+            }
+
             using var stream = new MemoryStream();
             using (var writer = XmlWriter.Create(stream, new XmlWriterSettings { Indent = true, Encoding = new UTF8Encoding(false) }))
             {
-                Serializer.Serialize(writer, entity);
+                document.Save(writer);
             }
 
             return Encoding.UTF8.GetString(stream.ToArray());

@@ -39,7 +39,7 @@ namespace BelriZo.Service.Services
                 }
                 ee = default;
 
-                if (sessionRequest.SessionAction == UnixSocketHandler.SessionAction.Settings)
+                if (sessionRequest.SessionAction == UnixSocketHandler.SessionAction.Setup)
                 {
                     var authUrl = sessionRequest.Payload.Split(";").FirstOrDefault();
                     var apiUrl = sessionRequest.Payload.Split(";").LastOrDefault();

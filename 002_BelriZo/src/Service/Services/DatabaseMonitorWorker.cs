@@ -183,7 +183,7 @@ namespace BelriZo.Service.Services
 
             Log.Information("Got notified about detected changes ({ChangeType})...", param.ChangeType);
 
-            if (param.ChangeType == ChangeType.InternalFailure || !IsUserSessionStillValid(SessionId))
+            if (param.ChangeType == ChangeType.Termination || !IsUserSessionStillValid(SessionId))
             {
                 Log.Fatal("Terminating monitoring for user {DalrotiaIdentifier} in session {Session} with user SID: {SID} or Logon Session is gone...",
                     DalrotiaIdentifier, SessionId, LocalUserIdentifier);

@@ -72,7 +72,7 @@ namespace BelriZo.Service.AutoConnect.Data
         /// <summary>
         /// This uses the sessionId passed here, not SessionId; the second id is always 0.
         /// </summary>
-        public async Task<(uint id1, uint id2)> TriggerDatabaseStructureChanged(int sessionId)
+        public async Task<(uint, uint)> TriggerDatabaseStructureChanged(int sessionId)
         {
             try
             {

@@ -189,7 +189,6 @@ namespace BelriZo.Service.AutoConnect.Data
 
             var sock = new Socket(AddressFamily.Unix, SocketType.Stream,
                                   System.Net.Sockets.ProtocolType.IP);
-            sock.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.IpTimeToLive, true);
 
             await sock.ConnectAsync(new UnixDomainSocketEndPoint(AutoConnectSocket),
                                     cancellationTokenSource.Token);

@@ -1,0 +1,138 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading;
+using System.Threading.Tasks;
+using AutoConnect;
+using BelriZo.Core.AutoConnect.Data;
+using BelriZo.Core.AutoConnect.Data.Models;
+using BelriZo.Core.Common;
+using BelriZo.Core.Dalrotia;
+using BelriZo.Service.AutoConnect.Data;
+using BelriZo.Service.Configuration;
+using BelriZo.Service.Services;
+using Xunit;
+
+namespace BelriZo.Tests
+{
+    [Collection("Sockets")]
+    public class ServiceTests
+    {
+        private readonly ServiceHost _host;
+
+        public ServiceTests(ServiceHost host)
+        {
+            _host = host;
+        }
+
+        private Task SetupCloud() =>
+            AutoConnectPeer.Send(AutoConnectPeer.SetupDalrotia, "0", payload: $"{_host.CloudUrl};{_host.CloudUrl}");
+
+        private int UserGroups() => _host.Database()?.TargetList?.Count(e => e.OwnerId == "user-1") ?? 0;
+
+        [Fact]
+        public async Task SetupPointsLaterMonitorsAtTheGivenUrls()
+        {
+            await AutoConnectPeer.Send(AutoConnectPeer.SetupDalrotia, "0", payload: "http://127.0.0.1:1;http://127.0.0.1:2");
+
+            await ServiceHost.Eventually(() => DatabaseMonitorService.Instance.ApiUrl == "http://127.0.0.1:2");
+            Assert.Equal("http://127.0.0.1:1", DatabaseMonitorService.Instance.AuthUrl);
+        }
+
+        [Fact]
+        public async Task StartWritesTheUsersDatabaseAndFollowsTheCloud()
+        {
+            File.WriteAllText(_host.DatabaseFile, AutoConnectDataModel.SerializeDeep(new RootEntity
+            {
+                TargetList = new List<TargetGroup> { new TargetGroup { OwnerId = "other-owner", Name = "other!target", Targets = new List<Target>() } },
+                MapList = new List<MatchingMapAdditionalPrinters> { new MatchingMapAdditionalPrinters { OwnerId = "other-owner", TargetGroupReference = "other!target" } },
+                DpmList = new List<MatchingDynamicPrinterMatrix> { new MatchingDynamicPrinterMatrix { Order = 0, TargetString = "TPMG!TPVM:", Comment = "" } }
+            }));
+            _host.EditCloud(d => d["access_tokens"] = new JsonArray("token-1"));
+            _host.StoreTokens("localuser", "refresh-1", "token-1");
+            await SetupCloud();
+
+            await AutoConnectPeer.Send(AutoConnectPeer.StartMonitoring, "11", "localuser", "user-1");
+
+            await ServiceHost.Eventually(() => UserGroups() == 2);
+            var db = _host.Database()!;
+            Assert.Equal(2, db.MapList!.Count(e => e.OwnerId == "user-1" && e.UserOrGroupName == "user-1"));
+            Assert.Equal(new[] { 0, 1, 2 }, db.DpmList!.Select(e => e.Order));
+            Assert.Equal(new[] { 7937, 7954 }, db.DpmList!.Where(e => e.OwnerId == "user-1").Select(e => e.BitmaskSettings));
+            var capabilities = Assert.Single(db.CapabilitiesList!);
+            Assert.Contains(db.TargetList!.SelectMany(e => e.Targets!), t => t.CapabilitiesID == capabilities.Id && t.SessionPrinterName == "Office Color");
+            Assert.NotNull(db.GetStoredUserHash("user-1"));
+            Assert.Contains(db.TargetList!, e => e.OwnerId == "other-owner");
+            Assert.Contains(db.MapList!, e => e.OwnerId == "other-owner");
+            Assert.Equal("0", File.ReadAllText(Path.Combine(_host.AutoConnectStore, "settings")));
+            Assert.Contains("11 localuser", File.ReadAllText(Path.Combine(_host.AutoConnectStore, "updates.log")));
+
+            _host.EditCloud(d => d["printers"]!.AsArray().Add(ServiceHost.Printer("printer-3", "Office Third", 9)));
+            await ServiceHost.Eventually(() => UserGroups() == 3);
+            Assert.Contains(_host.Database()!.TargetList!, e => e.OwnerId == "other-owner");
+
+            // The token the service holds is no longer accepted: the poll refreshes it and goes on.
+            _host.EditCloud(d =>
+            {
+                d["access_tokens"] = new JsonArray();
+                d["printers"]!.AsArray().Add(ServiceHost.Printer("printer-4", "Office Fourth", 10));
+            });
+            await ServiceHost.Eventually(() => UserGroups() == 4);
+
+            await AutoConnectPeer.Send(AutoConnectPeer.StopMonitoring, "11");
+        }
+
+        [Fact]
+        public async Task StopEndsTheSessionsMonitoring()
+        {
+            _host.EditCloud(d => d["access_tokens"]!.AsArray().Add("token-stop"));
+            _host.StoreTokens("stopuser", "refresh-2", "token-stop");
+            await SetupCloud();
+            await AutoConnectPeer.Send(AutoConnectPeer.StartMonitoring, "12", "stopuser", "user-1");
+            await ServiceHost.Eventually(() => DatabaseMonitorService.Instance.GetWorkerForSession(12, CancellationToken.None).Result != null);
+            var worker = (await DatabaseMonitorService.Instance.GetWorkerForSession(12, CancellationToken.None))!;
+            Assert.False(worker.IsStopped());
+
+            await AutoConnectPeer.Send(AutoConnectPeer.StopMonitoring, "12");
+
+            await ServiceHost.Eventually(() => worker.IsStopped());
+            Assert.Null(await DatabaseMonitorService.Instance.GetWorkerForSession(12, CancellationToken.None));
+        }
+
+        [Fact]
+        public async Task RefreshStoresTheNewTokensThroughTheTokenTool()
+        {
+            _host.EditCloud(d => d["access_tokens"] = new JsonArray());
+            _host.StoreTokens("refreshuser", "refresh-3", "revoked-token");
+            var defaults = new DatabaseMonitorWorker.DefaultConfiguration { AuthUrl = _host.CloudUrl, ApiUrl = _host.CloudUrl };
+            var config = ConfigurationFactory.GetConfiguration(defaults, "refreshuser");
+
+            Assert.True(await new DalrotiaBackend(config).RefreshAccessToken(CancellationToken.None));
+
+            var token = await config.GetAccessToken(CancellationToken.None);
+            Assert.StartsWith("at-", token);
+            // The refreshed token is what later calls read, and the API accepts it.
+            Assert.Equal("user-1", (await new DalrotiaBackend(config).GetUser("user-1", CancellationToken.None)).Id);
+
+            // No refresh token, or no auth server: the refresh fails without throwing.
+            Assert.False(await new DalrotiaBackend(ConfigurationFactory.GetConfiguration(defaults, "nobody")).RefreshAccessToken(CancellationToken.None));
+            defaults.AuthUrl = "http://127.0.0.1:" + ServiceHost.FreePort();
+            Assert.False(await new DalrotiaBackend(ConfigurationFactory.GetConfiguration(defaults, "refreshuser")).RefreshAccessToken(CancellationToken.None));
+        }
+
+        [Fact]
+        public async Task SocketFramingCarriesUtf8DatabasesAndSettings()
+        {
+            var handler = new UnixSocketHandler(CancellationToken.None);
+            const string database = "<RootEntity><!-- Größe ¶ A4 --></RootEntity>";
+
+            await handler.WriteDatabase(database, "21", "framinguser");
+            Assert.Equal(database, await handler.ReadDatabase("21", "framinguser"));
+
+            await handler.WriteSettings(1, "21", "framinguser");
+            Assert.Equal(1u, await handler.ReadSettings("21", "framinguser"));
+            File.Delete(_host.DatabaseFile);
+        }
+    }
+}
