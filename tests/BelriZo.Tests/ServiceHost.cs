@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -32,6 +33,7 @@ namespace BelriZo.Tests
         private readonly CancellationTokenSource _cancel = new CancellationTokenSource();
         private readonly WebApplication _cloud;
         private readonly Task _autoConnect;
+        private readonly ConcurrentBag<string> _sessions = new ConcurrentBag<string>();
 
         public string CloudUrl { get; }
         public string CloudData => Path.Combine(_dir, "cloud.json");
@@ -71,6 +73,12 @@ namespace BelriZo.Tests
             }
         }
 
+        public Task StartMonitoring(string sessionId, string localUser, string backendId)
+        {
+            _sessions.Add(sessionId);
+            return AutoConnectPeer.Send(AutoConnectPeer.StartMonitoring, sessionId, localUser, backendId);
+        }
+
         public void StoreTokens(string user, string refreshToken, string accessToken)
         {
             using var tool = Process.Start(new ProcessStartInfo(TokenTool, new[] { "-w", "-u", user }) { RedirectStandardInput = true })!;
@@ -101,9 +109,11 @@ namespace BelriZo.Tests
 
         public void Dispose()
         {
+            foreach (var sessionId in _sessions)
+                AutoConnectPeer.Send(AutoConnectPeer.StopMonitoring, sessionId).GetAwaiter().GetResult();
             _cloud.StopAsync().GetAwaiter().GetResult();
-            // The workers' notifier threads end within a polling interval of being stopped; the
-            // provider's token only ends the listener after that.
+            // The workers' notifier threads end within a polling interval of being stopped, and
+            // must have ended before the provider's token is cancelled.
             Thread.Sleep(TimeSpan.FromSeconds(2.5));
             _cancel.Cancel();
             _autoConnect.Wait(TimeSpan.FromSeconds(5));

@@ -53,7 +53,7 @@ namespace BelriZo.Tests
             _host.StoreTokens("localuser", "refresh-1", "token-1");
             await SetupCloud();
 
-            await AutoConnectPeer.Send(AutoConnectPeer.StartMonitoring, "11", "localuser", "user-1");
+            await _host.StartMonitoring("11", "localuser", "user-1");
 
             await ServiceHost.Eventually(() => UserGroups() == 2);
             var db = _host.Database()!;
@@ -89,7 +89,7 @@ namespace BelriZo.Tests
             _host.EditCloud(d => d["access_tokens"]!.AsArray().Add("token-stop"));
             _host.StoreTokens("stopuser", "refresh-2", "token-stop");
             await SetupCloud();
-            await AutoConnectPeer.Send(AutoConnectPeer.StartMonitoring, "12", "stopuser", "user-1");
+            await _host.StartMonitoring("12", "stopuser", "user-1");
             await ServiceHost.Eventually(() => DatabaseMonitorService.Instance.GetWorkerForSession(12, CancellationToken.None).Result != null);
             var worker = (await DatabaseMonitorService.Instance.GetWorkerForSession(12, CancellationToken.None))!;
             Assert.False(worker.IsStopped());
