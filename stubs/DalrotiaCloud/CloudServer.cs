@@ -31,18 +31,21 @@ namespace DalrotiaCloud
 
             JsonNode Data() => JsonNode.Parse(File.ReadAllText(dataFile))!;
 
-            bool Authorized(HttpRequest request)
+            bool Authorized(HttpRequest request, JsonNode data)
             {
                 var token = request.Headers.Authorization.ToString().Replace("Bearer ", "");
                 return issuedTokens.ContainsKey(token)
-                       || Data()["access_tokens"]!.AsArray().Any(t => (string?)t == token);
+                       || data["access_tokens"]!.AsArray().Any(t => (string?)t == token);
             }
+
+            IResult Unauthorized() => Results.Json(new { detail = "invalid token" }, statusCode: StatusCodes.Status401Unauthorized);
 
             IResult Api(HttpRequest request, Func<JsonNode, JsonNode?> answer)
             {
-                if (!Authorized(request))
-                    return Results.Json(new { detail = "invalid token" }, statusCode: StatusCodes.Status401Unauthorized);
-                var result = answer(Data());
+                var data = Data();
+                if (!Authorized(request, data))
+                    return Unauthorized();
+                var result = answer(data);
                 return result == null ? Results.NotFound() : Results.Text(result.ToJsonString(), "application/json");
             }
 
@@ -77,10 +80,10 @@ namespace DalrotiaCloud
             app.MapGet("/printing/v1/printers/", (HttpContext context) =>
             {
                 var request = context.Request;
-                if (!Authorized(request))
-                    return Results.Json(new { detail = "invalid token" }, statusCode: StatusCodes.Status401Unauthorized);
-
                 var data = Data();
+                if (!Authorized(request, data))
+                    return Unauthorized();
+
                 var userId = (string?)request.Query["user_id"];
                 var expand = request.Query["expand"].ToString().Split(',');
                 var printers = new JsonArray();
