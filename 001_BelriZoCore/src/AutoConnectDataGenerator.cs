@@ -232,13 +232,12 @@ namespace BelriZo.Core
                                               .All(ee => ee.TargetGroupReference != e.Name)
                                   );
 
-            // Drops capabilities with a blank owner, and this user's entries only when every
-            // target group belongs to this user and none of them references the entry. Any group
-            // owned by someone else keeps them.
+            // Drops capabilities with a blank owner, and this user's entries that none of this
+            // user's target groups references. Groups owned by someone else do not keep them.
             caps.RemoveAll(e => string.IsNullOrWhiteSpace(e.OwnerId) ||
                                 (e.OwnerId == userIdentifier
-                                 && targetGroups.All(ee => ee.OwnerId == userIdentifier
-                                                           && ee.Targets.All(eee => eee.CapabilitiesID != e.Id)))
+                                 && targetGroups.All(ee => ee.OwnerId != userIdentifier
+                                                           || ee.Targets.All(eee => eee.CapabilitiesID != e.Id)))
                           );
         }
 

@@ -58,8 +58,23 @@ namespace BelriZo.Tests
             Assert.Equal(firstId, entry.Id);
             Assert.All(root.TargetList!.SelectMany(e => e.Targets!), t => Assert.Equal(firstId, t.CapabilitiesID));
 
+            // A group of another owner keeps none of this user's entries.
+            root.TargetList!.Add(new TargetGroup { OwnerId = "other", Name = "other!group", Targets = new List<Target>() });
             root = Generate(root, false, Printer("a", 1));
             Assert.Empty(root.CapabilitiesList!);
+        }
+
+        [Fact]
+        public void PrinterComparersHashWhatTheyCompare()
+        {
+            var first = Printer("a", 1, "caps");
+            var second = Printer("a", 2, "caps");
+            second.Id = "b";
+
+            Assert.Single(new[] { first, second }.Distinct(new DalrotiaPrinterComparer(DalrotiaPrinterComparer.ComparableProperty.Name)));
+            Assert.Single(new[] { first, second }.Distinct(new DalrotiaPrinterComparer(DalrotiaPrinterComparer.ComparableProperty.Capabilities)));
+            first.Id = second.Id = null;
+            Assert.Single(new HashSet<DalrotiaPrinter> { first, second });
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -119,6 +120,24 @@ namespace BelriZo.Tests
             Assert.False(await new DalrotiaBackend(ConfigurationFactory.GetConfiguration(defaults, "nobody")).RefreshAccessToken(CancellationToken.None));
             defaults.AuthUrl = "http://127.0.0.1:" + ServiceHost.FreePort();
             Assert.False(await new DalrotiaBackend(ConfigurationFactory.GetConfiguration(defaults, "refreshuser")).RefreshAccessToken(CancellationToken.None));
+        }
+
+        [Fact]
+        public async Task FailedPollsWaitAndEndInTerminationWithoutAHandlerOrOnContinue()
+        {
+            var defaults = new DatabaseMonitorWorker.DefaultConfiguration { AuthUrl = _host.CloudUrl, ApiUrl = "http://127.0.0.1:" + ServiceHost.FreePort() };
+            foreach (var handler in new Func<Exception, Task<PostBackendExceptionContinuation>>?[] { null, _ => Task.FromResult(PostBackendExceptionContinuation.Continue) })
+            {
+                var notifier = new PollingDalrotiaBackendPrinterNotifier(new DalrotiaBackend(ConfigurationFactory.GetConfiguration(defaults, "nobody")), 0, 1, "user-1");
+                var terminated = false;
+                notifier.AddChangeListener(ChangeType.Termination, (_, _) => Task.FromResult<object>(terminated = true));
+                if (handler != null)
+                    notifier.SetExceptionHandler(handler);
+
+                using var cancel = new CancellationTokenSource(TimeSpan.FromSeconds(20));
+                await notifier.Run(cancel.Token);
+                Assert.True(terminated);
+            }
         }
 
         [Fact]

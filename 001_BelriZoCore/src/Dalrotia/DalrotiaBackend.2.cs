@@ -128,7 +128,7 @@ namespace BelriZo.Core.Dalrotia
                 // The token is dropped on any HTTP error, not only on 401, and the exception is
                 // then rethrown to the caller.
                 _cachedAccessToken = null;
-                LogHttpException(x, "Could not get server connectors", string.Empty);
+                await LogHttpException(x, "Could not get server connectors", string.Empty);
                 
                 throw;
             }
@@ -146,7 +146,7 @@ namespace BelriZo.Core.Dalrotia
             catch (FlurlHttpException x)
             {
                 _cachedAccessToken = null;
-                LogHttpException(x, "Could not get connectors", string.Empty);
+                await LogHttpException(x, "Could not get connectors", string.Empty);
                 
                 throw;
             }
@@ -164,7 +164,7 @@ namespace BelriZo.Core.Dalrotia
             catch (FlurlHttpException x)
             {
                 _cachedAccessToken = null;
-                LogHttpException(x, "Could not get profile", string.Empty);
+                await LogHttpException(x, "Could not get profile", string.Empty);
                 
                 throw;
             }
@@ -182,7 +182,7 @@ namespace BelriZo.Core.Dalrotia
             catch (FlurlHttpException x)
             {
                 _cachedAccessToken = null;
-                LogHttpException(x, "Could not get users", string.Empty);
+                await LogHttpException(x, "Could not get users", string.Empty);
                 
                 throw;
             }
@@ -206,7 +206,7 @@ namespace BelriZo.Core.Dalrotia
             catch (FlurlHttpException x)
             {
                 _cachedAccessToken = null;
-                LogHttpException(x, "Could not get groups", string.Empty);
+                await LogHttpException(x, "Could not get groups", string.Empty);
                 
                 throw;
             }
@@ -235,7 +235,7 @@ namespace BelriZo.Core.Dalrotia
             catch (FlurlHttpException x)
             {
                 _cachedAccessToken = null;
-                LogHttpException(x, "Could not get printers", string.Empty);
+                await LogHttpException(x, "Could not get printers", string.Empty);
                 
                 throw;
             }
@@ -274,7 +274,7 @@ namespace BelriZo.Core.Dalrotia
             catch (FlurlHttpException x)
             {
                 _cachedAccessToken = null;
-                LogHttpException(x, "Could not get printers", string.Empty);
+                await LogHttpException(x, "Could not get printers", string.Empty);
                 
                 throw;
             }
@@ -283,7 +283,7 @@ namespace BelriZo.Core.Dalrotia
         /// <summary>
         /// Logs an dalrotia or connector error as fatal event.
         /// </summary>
-        private async void LogHttpException(FlurlHttpException x, string failedAction, string entityName)
+        private async Task LogHttpException(FlurlHttpException x, string failedAction, string entityName)
         {
             if (x.Call == null)
             {

@@ -143,8 +143,8 @@ namespace BelriZo.Core.Dalrotia
         public override int GetHashCode()
         {
             // The hash uses only Id. That agrees with Equals, because equal printers always share
-            // an Id. Printers without an Id fall back to the reference hash.
-            return Id?.GetHashCode() ?? base.GetHashCode();
+            // an Id. Printers without an Id share one hash.
+            return Id?.GetHashCode() ?? 0;
         }
 
         public bool Equals(DalrotiaPrinter other)
@@ -197,12 +197,17 @@ namespace BelriZo.Core.Dalrotia
         }
 
         /// <summary>
-        /// This delegates to the printer's own hash, which is Id-based. It throws on a null
-        /// argument.
+        /// Hashes the compared property: Name or Capabilities alone, else the printer's own hash,
+        /// which is Id-based. It throws on a null argument.
         /// </summary>
         public int GetHashCode(DalrotiaPrinter obj)
         {
-            return obj.GetHashCode();
+            return _comp switch
+            {
+                ComparableProperty.Name => obj.Name?.GetHashCode() ?? 0,
+                ComparableProperty.Capabilities => obj.Properties?.Capabilities?.GetHashCode() ?? 0,
+                _ => obj.GetHashCode()
+            };
         }
     }
 }

@@ -174,8 +174,8 @@ namespace BelriZo.Core.Dalrotia
                 catch (Exception x) 
                 {
                     // The handler decides how to proceed. With no handler, or with an unlisted
-                    // value, the loop retries at once with no wait and no limit.
-                    var response = await (_exceptionHandler?.Invoke(x));
+                    // value such as Continue, the loop waits and retries as for Retry.
+                    var response = await (_exceptionHandler?.Invoke(x) ?? Task.FromResult(PostBackendExceptionContinuation.Retry));
                     switch (response)
                     {
                         case PostBackendExceptionContinuation.Restart:
@@ -185,6 +185,7 @@ namespace BelriZo.Core.Dalrotia
                             await retry.WaitForRetryOrThrow();
                             break;
                         case PostBackendExceptionContinuation.Retry:
+                        default:
                             await retry.WaitForRetryOrThrow();
                             break;
                         case PostBackendExceptionContinuation.Repeat:
