@@ -39,6 +39,8 @@ namespace BelriZo.Tests
 
             await ServiceHost.Eventually(() => DatabaseMonitorService.Instance.ApiUrl == "http://127.0.0.1:2");
             Assert.Equal("http://127.0.0.1:1", DatabaseMonitorService.Instance.AuthUrl);
+            // Only the daemon's own user may send requests.
+            Assert.Equal(UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute, File.GetUnixFileMode(AutoConnectPeer.BelriZoSocket));
         }
 
         [Fact]
@@ -90,6 +92,8 @@ namespace BelriZo.Tests
             _host.EditCloud(d => d["access_tokens"]!.AsArray().Add("token-stop"));
             _host.StoreTokens("stopuser", "refresh-2", "token-stop");
             await SetupCloud();
+            // A start that the worker refuses leaves the daemon listening.
+            await AutoConnectPeer.Send(AutoConnectPeer.StartMonitoring, "13", "stopuser", "");
             await _host.StartMonitoring("12", "stopuser", "user-1");
             await ServiceHost.Eventually(() => DatabaseMonitorService.Instance.GetWorkerForSession(12, CancellationToken.None).Result != null);
             var worker = (await DatabaseMonitorService.Instance.GetWorkerForSession(12, CancellationToken.None))!;
@@ -120,6 +124,19 @@ namespace BelriZo.Tests
             Assert.False(await new DalrotiaBackend(ConfigurationFactory.GetConfiguration(defaults, "nobody")).RefreshAccessToken(CancellationToken.None));
             defaults.AuthUrl = "http://127.0.0.1:" + ServiceHost.FreePort();
             Assert.False(await new DalrotiaBackend(ConfigurationFactory.GetConfiguration(defaults, "refreshuser")).RefreshAccessToken(CancellationToken.None));
+        }
+
+        [Fact]
+        public async Task SettingsReadBackAsWritten()
+        {
+            var csvPath = Path.Combine(_host.AutoConnectStore, "settings.csv");
+            File.WriteAllText(csvPath, "\"https://auth.example\",\"30\"\n");
+            Assert.Equal("30", await new CsvFile(csvPath, "AuthUrl", "PollingInterval").GetFromFile<string>("PollingInterval", null, CancellationToken.None));
+
+            var config = ConfigurationFactory.GetConfiguration(new DatabaseMonitorWorker.DefaultConfiguration(), "nobody");
+            config.RetryCount = 4;
+            Assert.Equal(4, config.RetryCount);
+            config.RetryCount = 3;
         }
 
         [Fact]

@@ -35,10 +35,10 @@ namespace BelriZo.Service.Configuration
 
             await using var sourceFile = File.OpenRead(_fileName);
             var content = await new StreamReader(sourceFile).ReadToEndAsync();
-            // Captures each field without its optional quotes; a field can't itself hold a comma
-            // or quote. The pattern can also match empty text, so extra empty values may follow
-            // the real ones.
-            var regex = new Regex("\"?([^,\"]*)\"?,?");
+            // Captures each field without its optional quotes; a field can't itself hold a comma,
+            // quote or line break. The pattern can also match empty text, so extra empty values
+            // may follow the real ones.
+            var regex = new Regex("\"?([^,\"\r\n]*)\"?,?");
             var values = regex
                 .Matches(content)
                 .Select(e => e.Groups[1].Value)
@@ -78,7 +78,7 @@ namespace BelriZo.Service.Configuration
                 content = await new StreamReader(sourceFile).ReadToEndAsync();
             }
 
-            var regex = new Regex("\"?([^,\"]*)\"?,?");
+            var regex = new Regex("\"?([^,\"\r\n]*)\"?,?");
             var values = regex
                 .Matches(content)
                 .Select(e => e.Groups[1].Value)

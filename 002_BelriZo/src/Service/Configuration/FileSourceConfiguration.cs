@@ -70,11 +70,15 @@ namespace BelriZo.Service.Configuration
             await _token.Persist(valueName, value, cancellationToken);
         }
 
-        private async Task PersistConfig<T>(string valueName, T value, CancellationToken cancellationToken)
+        private Task PersistConfig<T>(string valueName, T value, CancellationToken cancellationToken)
             where T:class
         {
-            // This writes through the token source, not the application configuration.
-            await _token.Persist(valueName, value, cancellationToken);
+            // Written to the application configuration, where GetFromConfig reads it.
+            var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            config.AppSettings.Settings.Remove(valueName);
+            config.AppSettings.Settings.Add(valueName, Convert.ToString(value));
+            config.Save(ConfigurationSaveMode.Modified);
+            return Task.CompletedTask;
         }
         
         public string UserIdentifier

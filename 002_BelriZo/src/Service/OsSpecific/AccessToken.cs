@@ -42,7 +42,7 @@ namespace BelriZo.Service.OsSpecific
         /// </summary>
         public async Task<string> RefreshAccessToken(string userName = default, CancellationToken cancellationToken = default)
         {
-            Process proc = new()
+            using Process proc = new()
             {
                 StartInfo = new(dalrotiaTokenToolPath)
                 {
@@ -61,12 +61,12 @@ namespace BelriZo.Service.OsSpecific
             string result = default;
             if (proc.Start())
             {
-                var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+                using var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
                 cts.CancelAfter(TimeSpan.FromSeconds(10));
 
-                // If the 10 second timeout fires, WaitForExitAsync throws
-                // OperationCanceledException, so this call throws rather than returning null.
-                await proc.WaitForExitAsync(cts.Token);
+                // If the 10 second timeout fires, the wait ends with the process still running, so
+                // it is killed and this call returns null.
+                await Task.WhenAny(proc.WaitForExitAsync(cts.Token));
                 if (proc.HasExited)
                 {
                     result = OutputAndPassthrough((await proc.StandardOutput.ReadLineAsync())?.Trim());
@@ -83,7 +83,7 @@ namespace BelriZo.Service.OsSpecific
 
         public async Task<string> GetAccessToken(string userName = default, CancellationToken cancellationToken = default)
         {
-            Process proc = new()
+            using Process proc = new()
             {
                 StartInfo = new(dalrotiaTokenToolPath)
                 {
@@ -102,10 +102,10 @@ namespace BelriZo.Service.OsSpecific
             string result = default;
             if (proc.Start())
             {
-                var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+                using var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
                 cts.CancelAfter(TimeSpan.FromSeconds(10));
 
-                await proc.WaitForExitAsync(cts.Token);
+                await Task.WhenAny(proc.WaitForExitAsync(cts.Token));
                 if (proc.HasExited)
                 {
                     result = OutputAndPassthrough((await proc.StandardOutput.ReadLineAsync())?.Trim());
@@ -145,7 +145,7 @@ namespace BelriZo.Service.OsSpecific
                 // first, then access token.
                 string rawTokenPairData = $"\"{_refreshToken}\",\"{_accessToken}\"";
                 Reset();
-                Process proc = new()
+                using Process proc = new()
                 {
                     StartInfo = new(dalrotiaTokenToolPath)
                     {
@@ -171,10 +171,10 @@ namespace BelriZo.Service.OsSpecific
                     // before exiting.
                     proc.StandardInput.Close();
 
-                    var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+                    using var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
                     cts.CancelAfter(TimeSpan.FromSeconds(10));
                     Log.Verbose("Starting {Proc} {Args}...", proc.StartInfo.FileName, string.Join(" ", proc.StartInfo.ArgumentList));
-                    await proc.WaitForExitAsync(cts.Token);
+                    await Task.WhenAny(proc.WaitForExitAsync(cts.Token));
 
                     if (proc.HasExited)
                     {

@@ -54,8 +54,15 @@ namespace BelriZo.Service.Services
                     var localUserIdentifier = sessionRequest.UserIdentifier;
                     var sessionId = Convert.ToInt32(sessionRequest.SessionIdentifier);
                     Log.Information("Starting monitoring for SessionId: {SessionId}, LocalUserIdentifier (SID): {LocalUserIdentifier}, BackendId: {BackendId}...", sessionId, localUserIdentifier, dalrotiaId);
-                    await DatabaseMonitorService.Instance.StartMonitoringFor(sessionId, localUserIdentifier, dalrotiaId, cancellationToken);
-                    Log.Information("...started monitoring for SessionId: {SessionId}, LocalUserIdentifier (SID): {LocalUserIdentifier}, BackendId: {BackendId}!", sessionId, localUserIdentifier, dalrotiaId);
+                    try
+                    {
+                        await DatabaseMonitorService.Instance.StartMonitoringFor(sessionId, localUserIdentifier, dalrotiaId, cancellationToken);
+                        Log.Information("...started monitoring for SessionId: {SessionId}, LocalUserIdentifier (SID): {LocalUserIdentifier}, BackendId: {BackendId}!", sessionId, localUserIdentifier, dalrotiaId);
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error(ex, "Could not start monitoring for SessionId: {SessionId}: {Err}", sessionId, ex.Message);
+                    }
                 }
                 if (sessionRequest.SessionAction == UnixSocketHandler.SessionAction.Stop)
                 {

@@ -208,9 +208,9 @@ namespace BelriZo.Service.Services
 
             GeneralSettings generalSettings = new GeneralSettings().Apply(param.Profile);
 
-            // The hash covers settings, both identifiers and the generator version, so a version
-            // change forces a rewrite even with unchanged settings. Printers enter only through
-            // the generated data, not this hash.
+            // The hash covers settings, the printer list's ETag (handed on as Parameters), the
+            // identifier and the generator version, so a printer or version change forces a
+            // rewrite even with unchanged settings.
             var hash = AutoConnectDataModel.HashOf(
                 $"{JsonConvert.SerializeObject(generalSettings)}//{dalrotiaIdentifier}//{1}//{AutoConnectDataGenerator.AssemblyVersion}//{DalrotiaIdentifier}"
             );

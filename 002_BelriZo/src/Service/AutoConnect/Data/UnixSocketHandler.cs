@@ -136,6 +136,7 @@ namespace BelriZo.Service.AutoConnect.Data
             byte[] buffer = new byte[Marshal.SizeOf(o.GetType())];
             GCHandle gcHandle = GCHandle.Alloc(buffer, GCHandleType.Pinned);
             Marshal.StructureToPtr(o, gcHandle.AddrOfPinnedObject(), true);
+            gcHandle.Free();
 
             int written = 0;
             for (written = 0; written < buffer.Length;)
@@ -153,8 +154,6 @@ namespace BelriZo.Service.AutoConnect.Data
                         throw new InvalidDataException(
                             $"Expected data size was {buffer.Length}, but {written} sent!");
             }
-
-            gcHandle.Free();
         }
 
         private async Task Write(Socket sock, string s)
@@ -214,11 +213,9 @@ namespace BelriZo.Service.AutoConnect.Data
                            System.Net.Sockets.ProtocolType.IP);
             socket.Bind(new UnixDomainSocketEndPoint(socketAddr));
             socket.Listen();
-            const int chmodPermissions_All =
-                Interop.Sys.S_IRUSR | Interop.Sys.S_IWUSR | Interop.Sys.S_IXUSR |
-                Interop.Sys.S_IRGRP | Interop.Sys.S_IWGRP | Interop.Sys.S_IXGRP |
-                Interop.Sys.S_IROTH | Interop.Sys.S_IWOTH | Interop.Sys.S_IXOTH;
-            Interop.Sys.chmod(socketAddr, chmodPermissions_All);
+            const int chmodPermissions_Owner =
+                Interop.Sys.S_IRUSR | Interop.Sys.S_IWUSR | Interop.Sys.S_IXUSR;
+            Interop.Sys.chmod(socketAddr, chmodPermissions_Owner);
             return socket;
         }
 
@@ -280,7 +277,7 @@ namespace BelriZo.Service.AutoConnect.Data
         public async Task<SessionRequest> GetIncomingSessionRequest(Socket listeningSocket)
         {
             Log.Debug("Trying to create unix socket... /tmp/com.dalroto.belrizo.sock");
-            var socket = await Listen(listeningSocket);
+            using var socket = await Listen(listeningSocket);
             Log.Debug("Reading incoming session request via unix socket...");
             var header = await ReceiveCommand(socket);
             var sessionId = await Read(socket, (int)header.SessionidSize);
@@ -322,8 +319,8 @@ namespace BelriZo.Service.AutoConnect.Data
                             Version = CloudProtocolVersion.Version1,
                             Command = command,
                             PayloadSize = payloadLength,
-                            SessionidSize = (uint)sessionId.Length,
-                            UseridSize = (uint)userId.Length
+                            SessionidSize = (uint)Encoding.UTF8.GetByteCount(sessionId),
+                            UseridSize = (uint)Encoding.UTF8.GetByteCount(userId)
                         });
 
             await Write(sock, sessionId);

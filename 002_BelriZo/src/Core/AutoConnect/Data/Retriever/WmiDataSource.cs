@@ -65,8 +65,8 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
             };
 
             var method = InvokeMethod(ClassType.Default, "UpdatePrinters", parameters, bInstanceMethod: false, wmiCallTimeOut: TimeSpan.FromMinutes(1));
-            uint functionResult = method.ContainsKey("nStatus") && method["nStatus"] is uint ? (uint) ((uint) method["nStatus"]) : (uint) 0xFFFFFFFF;
-            return Task.FromResult(((uint)(method.ContainsKey("ReturnValue") && method["ReturnValue"] is uint ? ((uint)method["ReturnValue"]) : 0xFFFFFFFF), functionResult));
+            uint functionResult = method?.ContainsKey("nStatus") == true && method["nStatus"] is uint ? (uint) ((uint) method["nStatus"]) : (uint) 0xFFFFFFFF;
+            return Task.FromResult(((uint)(method?.ContainsKey("ReturnValue") == true && method["ReturnValue"] is uint ? ((uint)method["ReturnValue"]) : 0xFFFFFFFF), functionResult));
         }
 
         public Task<bool> IsInErrorMode()
@@ -80,7 +80,8 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
 
         public IDictionary<string, object> InvokeMethod(ClassType classType, string name, IDictionary<string, object> parameters, bool bInstanceMethod=true, TimeSpan? wmiCallTimeOut = default)
         {
-            var cls = bInstanceMethod ? GetFirstWmiClassInstance(classType) : GetWmiClass(classType);
+            using var wmiClass = bInstanceMethod ? null : GetWmiClass(classType);
+            ManagementObject cls = wmiClass ?? GetFirstWmiClassInstance(classType);
             var p = cls.GetMethodParameters(name);
             foreach (var k in parameters)
             {
@@ -121,7 +122,7 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
                     Log.Debug($"Creating new connection for: {classType}, {ServerName}...");
                     var first = GetMultipleWmiClassInstances(classType, null)?.FirstOrDefault();
 
-                    if (classType == ClassType.Default)
+                    if (classType == ClassType.Default && first != null)
                     {
                         _connections.Add(classType, new WmiConnection
                         {
@@ -152,9 +153,11 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
 
             try
             {
-                return new ManagementObjectSearcher(
+                using var searcher = new ManagementObjectSearcher(
                     new ManagementScope($"\\\\" + ServerName + "\\ROOT\\" + namespaceName),
-                    new ObjectQuery(queryToExecute)).Get().Cast<ManagementObject>().ToList();
+                    new ObjectQuery(queryToExecute));
+                using var instances = searcher.Get();
+                return instances.Cast<ManagementObject>().ToList();
             }
             catch (ManagementException ex)
             {
@@ -221,6 +224,11 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
         {
             var result = true;
             var mo = GetFirstWmiClassInstance(classType);
+            if (mo == null)
+            {
+                return false;
+            }
+
             try
             {
                 mo[property] = value;
