@@ -50,6 +50,10 @@ namespace BelriZo.Tests
             Assert.Equal(new[] { "Setup SetupOk", "Start 3 Monitoring", "Setup AlreadySetup", "Start 3 NoUpdate" }, state.Calls);
             Assert.Equal("user-1", state.Sessions[3].BackendId);
             Assert.Equal("S-1-5-21-1", state.Sessions[3].LocalUserIdentifier);
+
+            // Without -e the request still goes out, with an empty backend id.
+            Assert.Equal(0, Run("-u", "S-1-5-21-1", "-c", "4", "--authurl", "http://127.0.0.1:8931"));
+            Assert.Equal("", state.Sessions[4].BackendId);
             return Task.CompletedTask;
         });
 

@@ -251,8 +251,8 @@ namespace BelriZo.CommandLine
 			while (true)
 			{
 				Log.Debug("SimClient: state = {State}", _state);
-				// An unknown command type matches no case and leaves the state unchanged. The loop
-				// then spins on it without pulling again.
+				// An unknown command type is handled like Retry, so the loop pulls again after a
+				// second.
 				switch (_state)
 				{
 					case null:
@@ -264,6 +264,7 @@ namespace BelriZo.CommandLine
 						}
 
 					case CommandType.Retry:
+					default:
 						{
 							// The state is cleared before sleeping, so after one second the next
 							// iteration pulls again.

@@ -17,7 +17,14 @@ namespace BelriZo.CommandLine
     {
         static int Main(string[] args)
         {
-            return MainAsync(args).GetAwaiter().GetResult();
+            try
+            {
+                return MainAsync(args).GetAwaiter().GetResult();
+            }
+            finally
+            {
+                Log.CloseAndFlush();
+            }
         }
 
         static async Task<int> MainAsync(string[] args)

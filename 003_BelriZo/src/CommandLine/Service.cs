@@ -35,21 +35,20 @@ namespace BelriZo.CommandLine
         }
 
         /// <summary>
-        /// Registry.GetValue returns null if the key is missing, so Url can be null; the tokens are
-        /// never filled here.
+        /// Registry.GetValue returns null if the key is missing, and then the default URL is used;
+        /// the tokens are never filled here.
         /// </summary>
         private static BackendSettings GetBackendSessionConfig()
         {
             return new BackendSettings
             {
-                Url = Registry.GetValue(@"HKEY_CURRENT_USER\Software\dalrotia\Auth", "BaseUrl", DefaultBackendUrl) as string,
+                Url = Registry.GetValue(@"HKEY_CURRENT_USER\Software\dalrotia\Auth", "BaseUrl", DefaultBackendUrl) as string ?? DefaultBackendUrl,
             };
         }
 
         /// <summary>
-        /// The registry is read only when authUrl is null or whitespace. A whitespace authUrl is
-        /// still sent as given, since ?? only replaces null. Protobuf string fields reject null,
-        /// hence the empty-string fallbacks.
+        /// The registry is read only when authUrl is null or whitespace, and its URL then replaces
+        /// authUrl. Protobuf string fields reject null, hence the empty-string fallbacks.
         /// </summary>
         public async Task<BackendSetupReply> SetupBackend(string? authUrl= null, string? apiUrl = null)
         {
@@ -60,7 +59,7 @@ namespace BelriZo.CommandLine
             return await new DatabaseService.DatabaseServiceClient(_channel).SetupDalrotiaBackendAsync(
                 new BackendSetupRequest
                 {
-                    AuthUrl = authUrl ?? sessionBackendSettings?.Url ?? string.Empty,
+                    AuthUrl = sessionBackendSettings?.Url ?? authUrl ?? string.Empty,
                     ApiUrl = apiUrl ?? string.Empty,
                 });
         }
@@ -71,7 +70,7 @@ namespace BelriZo.CommandLine
                 new MonitorRequest
                 {
                     SessionId = sessionId,
-                    BackendId = backendId,
+                    BackendId = backendId ?? string.Empty,
                     LocalUserIdentifier = userSid ?? string.Empty,
                 });
         }
