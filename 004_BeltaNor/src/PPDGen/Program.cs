@@ -383,9 +383,8 @@ namespace PPDGen
                 // The font list and trailer are appended last, after every feature block.
                 sPpdFileContent += sEndingStuff;
 
-                // AppendAllText appends. An existing file at this path is extended rather than
-                // replaced.
-                File.AppendAllText(path: sPpdFilePath, contents: sPpdFileContent);
+                // An existing file at this path is replaced.
+                File.WriteAllText(path: sPpdFilePath, contents: sPpdFileContent);
 
                 Log.Information($"PPD file \"{sPpdFilePath}\" created. The returned code is {Convert.ToInt32(iErrCode)}");
                 Log.Debug("Full content of the PPD file:\n\r" + sPpdFileContent);
@@ -416,7 +415,7 @@ namespace PPDGen
         /// <summary>
         /// Bit 1 set means no duplex block is produced and an empty string is returned. Otherwise a
         /// block with three fixed choices is built. The default is the lowest of bits 2, 4 and 8
-        /// that is set, because the first Replace consumes the placeholder.
+        /// that is set, because the first Replace consumes the placeholder, or None without them.
         /// </summary>
         static string AddDuplex2Ppd(int iDuplexValue)
         {
@@ -447,13 +446,14 @@ namespace PPDGen
                 {
                     sDuplexBody = sDuplexBody.Replace("%DEFAULT_OPTION%", "DuplexTumble");
                 }
+                sDuplexBody = sDuplexBody.Replace("%DEFAULT_OPTION%", "None");
 
                 // All three choices (None, long edge, short edge) are always listed, whatever the
                 // flags say.
                 string sDuplexStuff = TemplateLib.PpdDuplexTemplate;
                 sDuplexStuff = sDuplexStuff.Replace("%DUPLEX_TUMBLE%", "None");
                 sDuplexStuff = sDuplexStuff.Replace("%DUPLEX_EDGE%", "off");
-                sDuplexStuff = sDuplexStuff.Replace("%DUPLEX_ENABLED%", "true");
+                sDuplexStuff = sDuplexStuff.Replace("%DUPLEX_ENABLED%", "false");
                 sDuplexStuff = sDuplexStuff.Replace("%DUPLEX_TUMBLE_ENABLED%", "");
                 sDuplexBody += sDuplexStuff;
 
@@ -461,14 +461,14 @@ namespace PPDGen
                 sDuplexStuff = sDuplexStuff.Replace("%DUPLEX_TUMBLE%", "DuplexNoTumble");
                 sDuplexStuff = sDuplexStuff.Replace("%DUPLEX_EDGE%", "Long Edge (Standard)");
                 sDuplexStuff = sDuplexStuff.Replace("%DUPLEX_ENABLED%", "true");
-                sDuplexStuff = sDuplexStuff.Replace("%DUPLEX_TUMBLE_ENABLED%", "Tumble false");
+                sDuplexStuff = sDuplexStuff.Replace("%DUPLEX_TUMBLE_ENABLED%", " /Tumble false");
                 sDuplexBody += sDuplexStuff;
 
                 sDuplexStuff = TemplateLib.PpdDuplexTemplate;
                 sDuplexStuff = sDuplexStuff.Replace("%DUPLEX_TUMBLE%", "DuplexTumble");
                 sDuplexStuff = sDuplexStuff.Replace("%DUPLEX_EDGE%", "Short Edge (Flip)");
                 sDuplexStuff = sDuplexStuff.Replace("%DUPLEX_ENABLED%", "true");
-                sDuplexStuff = sDuplexStuff.Replace("%DUPLEX_TUMBLE_ENABLED%", "Tumble true");
+                sDuplexStuff = sDuplexStuff.Replace("%DUPLEX_TUMBLE_ENABLED%", " /Tumble true");
                 sDuplexBody += sDuplexStuff;
 
                 sDuplexBody += "*CloseUI: *Duplex" + Environment.NewLine;
@@ -489,7 +489,7 @@ namespace PPDGen
 
             // The block header is kept exactly as written, because the comparison after the loop
             // uses the same text to detect that nothing was added.
-            string sPageSizeBody = "*OpenUI *PageSize/Media Size: PickOne\r\n*OrderDependency: 10 AnySetup* PageSize\r\n*DefaultPageSize: %DEFAULT_OPTION%\r\n";
+            string sPageSizeBody = "*OpenUI *PageSize/Media Size: PickOne\r\n*OrderDependency: 10 AnySetup *PageSize\r\n*DefaultPageSize: %DEFAULT_OPTION%\r\n";
             string sPageSize;
 
             foreach (string sOption in options)
@@ -519,8 +519,7 @@ namespace PPDGen
                     else
                     {
                         string[] attribDef = { "", "", "", "", "", "", "", "" };
-                        // This parses the current option again, not sDefault.
-                        SplitPaperSizeData(attribValues: ref attribDef, sOption: sOption.ToString());
+                        SplitPaperSizeData(attribValues: ref attribDef, sOption: sDefault);
                         sPageSizeBody = sPageSizeBody.Replace("%DEFAULT_OPTION%", attribDef[0]);
                     }
 
@@ -543,7 +542,7 @@ namespace PPDGen
 
             // If the body still equals its header, no size was accepted, and an empty string tells
             // the caller to abort.
-            if (sPageSizeBody != "*OpenUI *PageSize/Media Size: PickOne\r\n*OrderDependency: 10 AnySetup* PageSize\r\n*DefaultPageSize: %DEFAULT_OPTION%\r\n")
+            if (sPageSizeBody != "*OpenUI *PageSize/Media Size: PickOne\r\n*OrderDependency: 10 AnySetup *PageSize\r\n*DefaultPageSize: %DEFAULT_OPTION%\r\n")
             {
                 sPageSizeBody += "*CloseUI: *PageSize" + Environment.NewLine;
             }
@@ -584,7 +583,7 @@ namespace PPDGen
                     else
                     {
                         string[] attribDef = { "", "", "", "", "", "", "", "" };
-                        SplitPaperSizeData(attribValues: ref attribDef, sOption: sOption.ToString());
+                        SplitPaperSizeData(attribValues: ref attribDef, sOption: sDefault);
                         sPageRegionBody = sPageRegionBody.Replace("%DEFAULT_OPTION%", attribDef[0]);
                     }
 
@@ -637,7 +636,7 @@ namespace PPDGen
                     else
                     {
                         string[] attribDef = { "", "", "", "", "", "", "", "" };
-                        SplitPaperSizeData(attribValues: ref attribDef, sOption: sOption.ToString());
+                        SplitPaperSizeData(attribValues: ref attribDef, sOption: sDefault);
                         sImageableAreaBody = sImageableAreaBody.Replace("%DEFAULT_OPTION%", attribDef[0]);
                     }
 
@@ -655,8 +654,8 @@ namespace PPDGen
                     }
                     else
                     {
-                        sImageableArea = sImageableArea.Replace("%IMAGE_AREA_X%", attribValues[4]);
-                        sImageableArea = sImageableArea.Replace("%IMAGE_AREA_Y%", attribValues[5]);
+                        sImageableArea = sImageableArea.Replace("%IMAGE_AREA_X%", Math.Round(Convert.ToInt32(attribValues[4]) * mm2Inch * 72 / 10.0).ToString());
+                        sImageableArea = sImageableArea.Replace("%IMAGE_AREA_Y%", Math.Round(Convert.ToInt32(attribValues[5]) * mm2Inch * 72 / 10.0).ToString());
                         // Fields 6 and 7 default to the full width and length when they are blank,
                         // so a size with no margin data covers the whole sheet.
                         sImageableArea = sImageableArea.Replace("%IMAGE_AREA_WIDTH%", Math.Round(Convert.ToInt32(attribValues[6]) * mm2Inch * 72 / 10.0).ToString());
@@ -705,7 +704,7 @@ namespace PPDGen
                     else
                     {
                         string[] attribDef = { "", "", "", "", "", "", "", "" };
-                        SplitPaperSizeData(attribValues: ref attribDef, sOption: sOption.ToString());
+                        SplitPaperSizeData(attribValues: ref attribDef, sOption: sDefault);
                         sPaperDimensionBody = sPaperDimensionBody.Replace("%DEFAULT_OPTION%", attribDef[0]);
                     }
 
@@ -999,7 +998,7 @@ namespace PPDGen
             string sNupLayoutBody = "";
 
             sNupLayoutBody = "*OpenUI *NupLayout/N-up Layout: PickOne\r\n" +
-                             "*FoomaticRIPOption NupOrient: enum CmdLine A\r\n" +
+                             "*FoomaticRIPOption NupLayout: enum CmdLine A\r\n" +
                              "*OrderDependency: 31 AnySetup *NupLayout\r\n" +
                              "*DefaultNupLayout: %DEFAULT_OPTION% \r\n";
 
@@ -1041,8 +1040,8 @@ namespace PPDGen
         }
 
         /// <summary>
-        /// The choice id, name and value all come from iDefLayout, not from sNupLayoutValue. Every
-        /// call therefore emits the same entry. An unknown iDefLayout falls back to RightBottom.
+        /// The choice id, name and value come from sNupLayoutValue. The choice matching iDefLayout
+        /// becomes the default, or the first choice when iDefLayout is 0.
         /// </summary>
         static string BuildNUPLayoutBody(string sNupLayoutValue, string sContent, uint iDefLayout)
         {
@@ -1051,7 +1050,7 @@ namespace PPDGen
             string sTemplateID = "";
             string sTemplateName = "";
 
-            switch (iDefLayout)
+            switch (Convert.ToUInt32(sNupLayoutValue))
             {
                 case 1:
                     sTemplateID = "RightBottom";
@@ -1091,11 +1090,14 @@ namespace PPDGen
                     break;
             }
 
-            sContent = sContent.Replace("%DEFAULT_OPTION%", sTemplateID);
+            if (iDefLayout == 0 || iDefLayout == Convert.ToUInt32(sNupLayoutValue))
+            {
+                sContent = sContent.Replace("%DEFAULT_OPTION%", sTemplateID);
+            }
             sNupLayout = TemplateLib.PpdNUpLayoutTemplate;
             sNupLayout = sNupLayout.Replace("%LAYOUT_ID%", sTemplateID);
             sNupLayout = sNupLayout.Replace("%LAYOUT_NAME%", sTemplateName);
-            sContent += sNupLayout.Replace("%LAYOUT_VALUE%", iDefLayout.ToString());
+            sContent += sNupLayout.Replace("%LAYOUT_VALUE%", sNupLayoutValue);
 
             return sContent;
         }
@@ -1211,10 +1213,9 @@ namespace PPDGen
                 sPunchingBody = sPunchingBody.Replace("%HOLE_NUM%", "1");
             }
 
-            // (x & 0) is always 0, so this condition is always true and the two-hole entry is
-            // always emitted.
+            // Without a hole count from the device, the two-hole entry is the one emitted.
             if ((DM.uPunchNumHoles & 2) == 2 ||
-                 (DM.uPunchNumHoles & 0) == 0)
+                 DM.uPunchNumHoles == 0)
             {
                 sPunchingBody += TemplateLib.PpdPunchTemplate;
                 sPunchingBody = sPunchingBody.Replace("%PUNCH_ID%", sPunchValue);
@@ -1256,8 +1257,7 @@ namespace PPDGen
 
         /// <summary>
         /// The default is uDocStaple written as a number. An "Off" choice with id 0 is always
-        /// listed first. The mask tests below use the decimal values 10, 20, 40, 80 and 100 as
-        /// written.
+        /// listed first. The ids 10, 20, 40, 80 and 100 are the hex flags 0x10 to 0x100.
         /// </summary>
         static string AddStapling2Ppd(UInt32 iStapling, TPRIVATEDEVMODEEX3 DM)
         {
@@ -1283,23 +1283,23 @@ namespace PPDGen
             {
                 sStapling = BuildStapleBody(sStapleValue: "8", sContent: sStapling, iPunching: iStapling, DM: DM);
             }
-            if ((iStapling & 10u) == 10u)
+            if ((iStapling & 0x10u) == 0x10u)
             {
                 sStapling = BuildStapleBody(sStapleValue: "10", sContent: sStapling, iPunching: iStapling, DM: DM);
             }
-            if ((iStapling & 20u) == 20u)
+            if ((iStapling & 0x20u) == 0x20u)
             {
                 sStapling = BuildStapleBody(sStapleValue: "20", sContent: sStapling, iPunching: iStapling, DM: DM);
             }
-            if ((iStapling & 40u) == 40u)
+            if ((iStapling & 0x40u) == 0x40u)
             {
                 sStapling = BuildStapleBody(sStapleValue: "40", sContent: sStapling, iPunching: iStapling, DM: DM);
             }
-            if ((iStapling & 80u) == 80u)
+            if ((iStapling & 0x80u) == 0x80u)
             {
                 sStapling = BuildStapleBody(sStapleValue: "80", sContent: sStapling, iPunching: iStapling, DM: DM);
             }
-            if ((iStapling & 100u) == 100u)
+            if ((iStapling & 0x100u) == 0x100u)
             {
                 sStapling = BuildStapleBody(sStapleValue: "100", sContent: sStapling, iPunching: iStapling, DM: DM);
             }
@@ -1375,8 +1375,8 @@ namespace PPDGen
                 return false;
             }
 
-            // Only fields 3 to 7 may be the last one. A missing separator leaves field 3 as the
-            // rest of the text, while the other fields become blank.
+            // From field 3 on, a field without its separator takes the rest of the text, so the
+            // last one need not end in ','; the fields after it become blank.
             for (int i = 0; i <= 7; i++)
             {
                 if (i != 3)
@@ -1395,9 +1395,10 @@ namespace PPDGen
                 }
                 else
                 {
-                    if (i == 3)
+                    if (i >= 3)
                     {
                         attribValues[i] = sOption;
+                        index = sOption.Length - 1;
                     }
                     else
                     {
@@ -1405,8 +1406,6 @@ namespace PPDGen
                     }
                 }
 
-                // When the separator is missing, index is -1, so nothing is removed and the same
-                // remainder is read again for the next field.
                 sOption = sOption.Remove(startIndex: 0, count: index + 1);
 
                 if (string.IsNullOrWhiteSpace(attribValues[i]))

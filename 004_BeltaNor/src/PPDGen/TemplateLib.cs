@@ -106,7 +106,7 @@ namespace PPDGen
         internal static string PpdPageSizeTemplate = "*PageSize %PAGE_SIZE_ID%/%PAGE_SIZE_NAME%: \"<</PageSize[%WIDTH_MM% %LENGTH_MM%]/ImagingBBox null>>setpagedevice\"\r\n";
         //*PageSize A3/A3: "<</PageSize[842 1191]/ImagingBBox null>>setpagedevice"
         internal const string PpdPageSizeHeader = "*OpenUI *PageSize/Media Size: PickOne\r\n" +
-            "*OrderDependency: 10 AnySetup* PageSize\r\n" +
+            "*OrderDependency: 10 AnySetup *PageSize\r\n" +
             "*DefaultPageSize: %DEFAULT_OPTION%\r\n";
 
         /// <summary>
@@ -154,7 +154,7 @@ namespace PPDGen
         /// %DUPLEX_ENABLED% and %DUPLEX_TUMBLE_ENABLED% are pasted into the dictionary as they are,
         /// so they must carry their own PostScript keys and spacing.
         /// </summary>
-        internal static string PpdDuplexTemplate = "*Duplex %DUPLEX_TUMBLE%/%DUPLEX_EDGE%: \"<</ Duplex %DUPLEX_ENABLED%%DUPLEX_TUMBLE_ENABLED%>>setpagedevice\"\r\n";
+        internal static string PpdDuplexTemplate = "*Duplex %DUPLEX_TUMBLE%/%DUPLEX_EDGE%: \"<</Duplex %DUPLEX_ENABLED%%DUPLEX_TUMBLE_ENABLED%>>setpagedevice\"\r\n";
 
         #endregion
 
@@ -172,7 +172,7 @@ namespace PPDGen
         /// The option id gets "dpi" added, so a RES_ID of 600 gives the option 600dpi, which the
         /// header default then refers to.
         /// </summary>
-        internal static string PpdResolutionTemplate = "*Resolution %RES_ID%dpi/%RES_NAME%: \"<</ HWResolution[%DPI_X% %DPI_Y%] >> setpagedevice\"\r\n";
+        internal static string PpdResolutionTemplate = "*Resolution %RES_ID%dpi/%RES_NAME%: \"<</HWResolution[%DPI_X% %DPI_Y%] >> setpagedevice\"\r\n";
 
         #endregion
 
@@ -235,15 +235,14 @@ namespace PPDGen
         /// The default must be one of the layout ids written with the layout template.
         /// </summary>
         internal const string PpdNUpLayoutHeader = "*OpenUI *NupLayout/N-up Layout: PickOne\r\n" +
-            "*FoomaticRIPOption NupOrient: enum CmdLine A\r\n" +
+            "*FoomaticRIPOption NupLayout: enum CmdLine A\r\n" +
             "*OrderDependency: 31 AnySetup *NupLayout\r\n" +
             "*DefaultNupLayout: %DEFAULT_OPTION% \r\n";
 
         /// <summary>
-        /// The token is spelled %LAYOUR_VALUE%, so the replace call has to use that exact spelling
-        /// or the token stays in the output.
+        /// %LAYOUT_NAME% appears twice and both take the same name.
         /// </summary>
-        internal static string PpdNUpLayoutTemplate = "*NupLayout %LAYOUT_ID%/%LAYOUT_NAME%: \"<</ TSBPrivate(DSSC PRINT %LAYOUT_NAME% = %LAYOUR_VALUE%) >> setpagedevice\"\r\n" +
+        internal static string PpdNUpLayoutTemplate = "*NupLayout %LAYOUT_ID%/%LAYOUT_NAME%: \"<</ TSBPrivate(DSSC PRINT %LAYOUT_NAME% = %LAYOUT_VALUE%) >> setpagedevice\"\r\n" +
         "*End\r\n";
 
         #endregion

@@ -93,10 +93,10 @@ namespace BeltaNor.DalroTo
         public bool IsEmpty()
         {
             // 24 bytes is twelve chars, enough for six lists that each hold only their terminating
-            // double zero.
+            // double zero; InitStringArray reads such a list as one empty string.
             return m_dwEntries == 6 && m_dwLength == 24
                 && string.IsNullOrEmpty(m_strNumColors)
-                && m_strTrays.Length == 0 && m_strPapers.Length == 0 && m_strRes.Length == 0;
+                && m_strTrays.All(string.IsNullOrEmpty) && m_strPapers.All(string.IsNullOrEmpty) && m_strRes.All(string.IsNullOrEmpty);
         }
 
         /// <summary>

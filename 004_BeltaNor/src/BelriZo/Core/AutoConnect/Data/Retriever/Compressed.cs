@@ -52,7 +52,7 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
         }
 
         /// <summary>
-        /// Zlib data is read with DeflateStream.
+        /// Zlib data is read with ZLibStream, which takes the zlib header and checksum.
         /// </summary>
         private string DecompressBytesToString(byte[] compressed)
         {
@@ -64,13 +64,14 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
                     break;
 
                 case Compressed.DecompressType.Zlib:
-                    stream = new DeflateStream(new MemoryStream(compressed), CompressionMode.Decompress);
+                    stream = new ZLibStream(new MemoryStream(compressed), CompressionMode.Decompress);
                     break;
 
                 case Compressed.DecompressType.Utf8:
                     return System.Text.Encoding.UTF8.GetString(compressed);
             }
-            return GetString(ReadWholeStream(stream), 0, -1);
+            using (stream)
+                return GetString(ReadWholeStream(stream), 0, -1);
         }
 
         /// <summary>
@@ -84,13 +85,13 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
         }
 
         /// <summary>
-        /// The char buffer has one slot more than needed; for 4 bytes it holds 3 chars, so a
-        /// trailing '\0' stays in the result.
+        /// Two bytes make one char; for 4 bytes the result holds 2 chars, and an odd last byte
+        /// fills one more.
         /// </summary>
         public static string GetString(byte[] bytes, int index = 0, int count = -1)
         {
             count = (count == -1) ? bytes.Length : count;
-            char[] destination = new char[(count / 2) + 1];
+            char[] destination = new char[(count + 1) / 2];
             Buffer.BlockCopy(bytes, index, destination, 0, count);
             return new string(destination);
         }
