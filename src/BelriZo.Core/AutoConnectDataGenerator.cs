@@ -41,7 +41,6 @@ namespace BelriZo.Core
 
             var root = globalEntity ?? new RootEntity();
             var assemblyVersion = AssemblyVersion;
-            var generatorVersion = GeneratorVersion;
 
             EnsureValidity(root);
             // The user's target, map and matrix rows are dropped first so regenerated entries
@@ -77,7 +76,7 @@ namespace BelriZo.Core
                         {
                             Id = capsRef,
                             OwnerId = userIdentifier,
-                            GeneratorVersion = generatorVersion,
+                            GeneratorVersion = GeneratorVersion,
                             Version = assemblyVersion,
                             CapabilitiesData = JsonConvert.SerializeObject(p.Properties)
                         };
@@ -105,7 +104,7 @@ namespace BelriZo.Core
                     targetList.Add(new TargetGroup()
                     {
                         OwnerId = userIdentifier,
-                        GeneratorVersion = generatorVersion,
+                        GeneratorVersion = GeneratorVersion,
                         Version = assemblyVersion,
                         Name = targetString,
                         Targets = new List<Target>()
@@ -125,7 +124,7 @@ namespace BelriZo.Core
                     mapList.Add(new MatchingMapAdditionalPrinters()
                     {
                         OwnerId = userIdentifier,
-                        GeneratorVersion = generatorVersion,
+                        GeneratorVersion = GeneratorVersion,
                         Version = assemblyVersion,
                         AddressRangeGroupReference = "%",
                         ClientName = "%",
@@ -153,7 +152,7 @@ namespace BelriZo.Core
                     TargetString = "%driverName%||TP Output Gateway!CS_EFA_%sessionId%:",
 
                     OwnerId = userIdentifier,
-                    GeneratorVersion = generatorVersion,
+                    GeneratorVersion = GeneratorVersion,
                     Version = assemblyVersion
                 });
 
@@ -170,7 +169,7 @@ namespace BelriZo.Core
                     TargetString = "TPPS!CS_EFA_%sessionId%:",
 
                     OwnerId = userIdentifier,
-                    GeneratorVersion = generatorVersion,
+                    GeneratorVersion = GeneratorVersion,
                     Version = assemblyVersion,
                 });
             }

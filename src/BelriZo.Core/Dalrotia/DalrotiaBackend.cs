@@ -88,8 +88,7 @@ namespace BelriZo.Core.Dalrotia
                             // The expiry is set one second early so the token is treated as
                             // expired slightly before the server's limit. For example, expires_in
                             // 3600 gives now plus 3599 seconds.
-                            var newExpirationTime = (DateTime.Now + TimeSpan.FromSeconds(Convert.ToInt32(fields["expires_in"])-1));
-                            _config.ExpirationTime = newExpirationTime;
+                            _config.ExpirationTime = DateTime.Now + TimeSpan.FromSeconds(Convert.ToInt32(fields["expires_in"])-1);
                             return true;
                         }
                         else
@@ -119,9 +118,8 @@ namespace BelriZo.Core.Dalrotia
                 // never followed.
                 var url = (_baseUrl + "/printing/v1/connectors/").SetQueryParam("limit", int.MaxValue);
                 var accessToken = await GetAccessToken(cancellationToken);
-                var json = (await url.WithDefaultUserAgent().WithOAuthBearerToken(accessToken)
+                return (await url.WithDefaultUserAgent().WithOAuthBearerToken(accessToken)
                     .GetJsonAsync<DalrotiaMultiResult<DalrotiaConnector>>(cancellationToken))?.Results;
-                return json;
             }
             catch (FlurlHttpException x)
             {
@@ -199,9 +197,8 @@ namespace BelriZo.Core.Dalrotia
                 // Like connectors, all groups are requested in one page.
                 var url = (_baseUrl + "/printing/v1/groups/").SetQueryParam("limit", int.MaxValue);
                 var accessToken = await GetAccessToken(cancellationToken);
-                var json = (await url.WithDefaultUserAgent().WithOAuthBearerToken(accessToken)
+                return (await url.WithDefaultUserAgent().WithOAuthBearerToken(accessToken)
                     .GetJsonAsync<DalrotiaMultiResult<DalrotiaGroup>>(cancellationToken))?.Results;
-                return json;
             }
             catch (FlurlHttpException x)
             {
@@ -228,9 +225,8 @@ namespace BelriZo.Core.Dalrotia
                     .SetQueryParam("user_id", userId, false);
 
                 var accessToken = await GetAccessToken(cancellationToken);
-                var json = (await url.WithDefaultUserAgent().WithOAuthBearerToken(accessToken)
+                return (await url.WithDefaultUserAgent().WithOAuthBearerToken(accessToken)
                     .GetJsonAsync<DalrotiaMultiResult<DalrotiaPrinter>>(cancellationToken))?.Results;
-                return json;
             }
             catch (FlurlHttpException x)
             {

@@ -7,12 +7,12 @@ namespace BelriZo.Core.Dalrotia
     {
         private static string AssemblyName
         {
-            get { return System.Reflection.Assembly.GetAssembly(typeof(BelriZo.Core.Dalrotia.FlurlExtension)).GetName().Name; }
+            get { return System.Reflection.Assembly.GetAssembly(typeof(FlurlExtension)).GetName().Name; }
         }
 
         private static string AssemblyVersion
         {
-            get { return System.Reflection.Assembly.GetAssembly(typeof(BelriZo.Core.Dalrotia.FlurlExtension)).GetName().Version.ToString(4); }
+            get { return System.Reflection.Assembly.GetAssembly(typeof(FlurlExtension)).GetName().Version.ToString(4); }
         }
 
         public static IFlurlRequest WithDefaultUserAgent(this IFlurlRequest req)

@@ -17,7 +17,7 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
             Utf8
         }
 
-        private Compressed.DecompressType decompressType_;
+        private DecompressType decompressType_;
         private byte[] compressed_;
 
         /// <summary>
@@ -35,13 +35,13 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
         /// Any source that is not a byte[] is ignored, leaving compressed_ null, and ToString then
         /// returns "". Utf8 marks bytes that are UTF-8 text and not compressed at all.
         /// </summary>
-        public static Compressed FromCompressed(object capsCompressed, Compressed.DecompressType decompressType = Compressed.DecompressType.GZip)
+        public static Compressed FromCompressed(object capsCompressed, DecompressType decompressType = DecompressType.GZip)
         {
             Compressed compressed = new Compressed();
-            if (capsCompressed is byte[])
+            if (capsCompressed is byte[] bytes)
             {
                 compressed.decompressType_ = decompressType;
-                compressed.compressed_ = (byte[]) capsCompressed;
+                compressed.compressed_ = bytes;
             }
             return compressed;
         }
@@ -59,15 +59,15 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
             Stream stream = null;
             switch (this.decompressType_)
             {
-                case Compressed.DecompressType.GZip:
+                case DecompressType.GZip:
                     stream = new GZipStream(new MemoryStream(compressed), CompressionMode.Decompress);
                     break;
 
-                case Compressed.DecompressType.Zlib:
+                case DecompressType.Zlib:
                     stream = new ZLibStream(new MemoryStream(compressed), CompressionMode.Decompress);
                     break;
 
-                case Compressed.DecompressType.Utf8:
+                case DecompressType.Utf8:
                     return System.Text.Encoding.UTF8.GetString(compressed);
             }
             using (stream)
@@ -122,16 +122,16 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
         /// </summary>
         public static byte[] ReadWholeStream(Stream stream)
         {
-            int num;
-            MemoryStream stream2 = new MemoryStream();
+            int read;
+            MemoryStream result = new MemoryStream();
             byte[] buffer = new byte[0x2000];
             do
             {
-                num = stream.Read(buffer, 0, buffer.Length);
-                stream2.Write(buffer, 0, num);
+                read = stream.Read(buffer, 0, buffer.Length);
+                result.Write(buffer, 0, read);
             }
-            while (num > 0);
-            return stream2.ToArray();
+            while (read > 0);
+            return result.ToArray();
         }
 
         public override string ToString()

@@ -27,7 +27,7 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
 
         public virtual Task<string> GetDatabaseStructure()
         {
-            var res = (string)Compressed.FromCompressed(GetValue("DatabaseStructure", ClassType.DataSource), Compressed.DecompressType.Utf8).ToString();
+            var res = Compressed.FromCompressed(GetValue("DatabaseStructure", ClassType.DataSource), Compressed.DecompressType.Utf8).ToString();
             return Task.FromResult(res);
         }
 
@@ -65,8 +65,8 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
             };
 
             var method = InvokeMethod(ClassType.Default, "UpdatePrinters", parameters, bInstanceMethod: false, wmiCallTimeOut: TimeSpan.FromMinutes(1));
-            uint functionResult = method?.ContainsKey("nStatus") == true && method["nStatus"] is uint ? (uint) ((uint) method["nStatus"]) : (uint) 0xFFFFFFFF;
-            return Task.FromResult(((uint)(method?.ContainsKey("ReturnValue") == true && method["ReturnValue"] is uint ? ((uint)method["ReturnValue"]) : 0xFFFFFFFF), functionResult));
+            uint functionResult = method?.ContainsKey("nStatus") == true && method["nStatus"] is uint ? (uint)method["nStatus"] : 0xFFFFFFFF;
+            return Task.FromResult((method?.ContainsKey("ReturnValue") == true && method["ReturnValue"] is uint ? (uint)method["ReturnValue"] : 0xFFFFFFFF, functionResult));
         }
 
         public Task<bool> IsInErrorMode()
@@ -171,14 +171,14 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
         {
             switch (classType)
             {
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.Default: return "TPAutoConnect";
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.DataSource: return "TPACDataSource";
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.HighAvailability3Groups: return "HA3Groups";
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.DalroToServiceActiveConnections: return "TPPrintSvc_ActiveStatusConnections";
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.DalroToPrinterInformation: return "GetPrintersInfo";
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.DalroToServerGlobalExtension: return "TPSrvGlobalEx";
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.WindowsRegistry: return "StdRegProv";
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.PrinterDriver: return "Win32_PrinterDriver";
+                case ClassType.Default: return "TPAutoConnect";
+                case ClassType.DataSource: return "TPACDataSource";
+                case ClassType.HighAvailability3Groups: return "HA3Groups";
+                case ClassType.DalroToServiceActiveConnections: return "TPPrintSvc_ActiveStatusConnections";
+                case ClassType.DalroToPrinterInformation: return "GetPrintersInfo";
+                case ClassType.DalroToServerGlobalExtension: return "TPSrvGlobalEx";
+                case ClassType.WindowsRegistry: return "StdRegProv";
+                case ClassType.PrinterDriver: return "Win32_PrinterDriver";
                 default: return null;
             }
         }
@@ -186,14 +186,14 @@ namespace BelriZo.Core.AutoConnect.Data.Retriever
         {
             switch (classType)
             {
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.Default: return "DalroTo";
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.DataSource: return "DalroTo";
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.HighAvailability3Groups: return "DalroTo";
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.DalroToServiceActiveConnections: return "DalroTo";
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.DalroToPrinterInformation: return "DalroTo";
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.DalroToServerGlobalExtension: return "DalroTo";
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.WindowsRegistry: return "default";
-                case BelriZo.Core.AutoConnect.Data.Retriever.ClassType.PrinterDriver: return "cimv2";
+                case ClassType.Default: return "DalroTo";
+                case ClassType.DataSource: return "DalroTo";
+                case ClassType.HighAvailability3Groups: return "DalroTo";
+                case ClassType.DalroToServiceActiveConnections: return "DalroTo";
+                case ClassType.DalroToPrinterInformation: return "DalroTo";
+                case ClassType.DalroToServerGlobalExtension: return "DalroTo";
+                case ClassType.WindowsRegistry: return "default";
+                case ClassType.PrinterDriver: return "cimv2";
                 default: return null;
             }
         }
