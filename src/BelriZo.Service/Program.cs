@@ -20,15 +20,12 @@ namespace BelriZo.Service
         {
             var cancellationTokenSource = new CancellationTokenSource();
 
-            string localUserIdentifier = string.Empty;
-
-            localUserIdentifier = Environment.GetEnvironmentVariable("USER");
+            string localUserIdentifier = Environment.GetEnvironmentVariable("USER");
            
 
             var config = ConfigurationFactory.GetConfiguration(null, localUserIdentifier);
 
 
-            var debugFile = config.DebugFileName;
             var proxyServerName = config.ProxyServer;
 
             
@@ -36,8 +33,8 @@ namespace BelriZo.Service
 
             Log.Logger = new LoggerConfiguration()
                 .MinimumLevel.Verbose()
-                .MinimumLevel.Override("Grpc", Serilog.Events.LogEventLevel.Warning)
-                .MinimumLevel.Override("Microsoft", Serilog.Events.LogEventLevel.Warning)
+                .MinimumLevel.Override("Grpc", LogEventLevel.Warning)
+                .MinimumLevel.Override("Microsoft", LogEventLevel.Warning)
                 .Enrich.FromLogContext()
                 .WriteTo.Console()
                 .WriteTo.File(logfile, LogEventLevel.Verbose,
@@ -50,7 +47,7 @@ namespace BelriZo.Service
             AppDomain.CurrentDomain.UnhandledException += UnhandledExceptionHandler;
             Log.Information("macOS version. User identifier: {UserIdentifier}", localUserIdentifier);
             Log.Information("{AppName}, {AppFullName} starting... (config: {ConfigFile})",
-    AppDomain.CurrentDomain.FriendlyName, Assembly.GetExecutingAssembly().FullName, System.Configuration.ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).FilePath);
+    AppDomain.CurrentDomain.FriendlyName, Assembly.GetExecutingAssembly().FullName, ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).FilePath);
 
             Log.Debug("Command line: '{CommandLine}'.", String.Join(" ", args));
             Log.Debug($"Assembly containing launch code: " + Assembly.GetAssembly(typeof(Program))?.Location );

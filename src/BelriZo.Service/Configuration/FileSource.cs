@@ -177,7 +177,7 @@ namespace BelriZo.Service.Configuration
         public async Task<T> GetFromFile<T>(string valueName, T defaultValue, CancellationToken cancellationToken) where T : class
         {
             // The tool is run on every read, whatever value name is asked for.
-            string receivedAccessToken = await _token.GetAccessToken(_userName, cancellationToken) as string;
+            string receivedAccessToken = await _token.GetAccessToken(_userName, cancellationToken);
 
             switch (valueName)
             {
@@ -202,7 +202,7 @@ namespace BelriZo.Service.Configuration
                 Log.Debug("Setting access token via token tool...");
                 await _token.SetTokens(value as string, string.Empty, _userName, cancellationToken);
             }
-            // Each call passes only one token; AccessToken in LinuxServiceRuntime keeps the other
+            // Each call passes only one token; AccessToken keeps the other
             // until both are present.
             if (valueName == "RefreshToken")
             {

@@ -128,16 +128,14 @@ namespace BelriZo.Service.Configuration
 
         public async Task<string> GetAccessToken(CancellationToken cancellationToken)
         {
-            RegistryHive? alternate = null;
             var @default = await _defaults.GetAccessToken(cancellationToken);
-            return await Task.FromResult(GetFromRegistry(RegistryHive.CurrentUser, alternate, RegistryLocation.Dalrotia, "Auth", "AccessToken", @default));
+            return GetFromRegistry(RegistryHive.CurrentUser, null, RegistryLocation.Dalrotia, "Auth", "AccessToken", @default);
         }
 
         public async Task<string> GetRefreshToken(CancellationToken cancellationToken)
         {
-            RegistryHive? alternate = null;
             var @default = await _defaults.GetRefreshToken(cancellationToken);
-            return await Task.FromResult(GetFromRegistry(RegistryHive.CurrentUser, alternate, RegistryLocation.Dalrotia, "Auth", "RefreshToken", @default));
+            return GetFromRegistry(RegistryHive.CurrentUser, null, RegistryLocation.Dalrotia, "Auth", "RefreshToken", @default);
         }
 
         /// <summary>

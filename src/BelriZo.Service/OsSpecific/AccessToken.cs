@@ -24,7 +24,7 @@ namespace BelriZo.Service.OsSpecific
 
         private static string dalrotiaTokenToolArgs = "-g";
 
-        #region Proprietary Methods
+        #region Private methods
 
         private static string OutputAndPassthrough(string s)
         {

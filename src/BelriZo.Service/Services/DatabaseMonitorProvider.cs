@@ -12,7 +12,7 @@ namespace BelriZo.Service.Services
     {
         public async Task ExecuteAsync(CancellationToken cancellationToken)
         {
-            Exception ee = default;
+            Exception listenError = default;
             UnixSocketHandler.SessionRequest sessionRequest = null;
 
             var listener = new UnixSocketHandler(cancellationToken);
@@ -27,17 +27,17 @@ namespace BelriZo.Service.Services
                 }
                 catch (Exception ex)
                 {
-                    ee = ex;
+                    listenError = ex;
                 }
 
-                if (ee != null)
+                if (listenError != null)
                 {
-                    Log.Error(ee, "Error while listening for AutoConnect calls: {Err}. Delaying listener...", ee);
+                    Log.Error(listenError, "Error while listening for AutoConnect calls: {Err}. Delaying listener...", listenError);
                     await Task.Delay(TimeSpan.FromSeconds(1), cancellationToken);
-                    ee = default;
+                    listenError = default;
                     continue;
                 }
-                ee = default;
+                listenError = default;
 
                 if (sessionRequest.SessionAction == UnixSocketHandler.SessionAction.Setup)
                 {

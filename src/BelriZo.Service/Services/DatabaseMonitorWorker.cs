@@ -191,8 +191,8 @@ namespace BelriZo.Service.Services
                 return default; // ignored
             }
 
-            IEnumerable<DalrotiaPrinter> printers = (IEnumerable<object>)param.MonitoredObjects as IEnumerable<DalrotiaPrinter>;
-            string dalrotiaIdentifier = ((Tuple<string>)param.Parameters).Item1;
+            IEnumerable<DalrotiaPrinter> printers = param.MonitoredObjects as IEnumerable<DalrotiaPrinter>;
+            string printersHash = ((Tuple<string>)param.Parameters).Item1;
 
             // Printers are grouped per distinct connector; grouping relies on the connector type's
             // Equals.
@@ -212,7 +212,7 @@ namespace BelriZo.Service.Services
             // identifier and the generator version, so a printer or version change forces a
             // rewrite even with unchanged settings.
             var hash = AutoConnectDataModel.HashOf(
-                $"{JsonConvert.SerializeObject(generalSettings)}//{dalrotiaIdentifier}//{1}//{AutoConnectDataGenerator.AssemblyVersion}//{DalrotiaIdentifier}"
+                $"{JsonConvert.SerializeObject(generalSettings)}//{printersHash}//{AutoConnectDataGenerator.GeneratorVersion}//{AutoConnectDataGenerator.AssemblyVersion}//{DalrotiaIdentifier}"
             );
 
             RootEntity originalData = await new AutoConnectDataModel(dataSource).GetValueAsync(cancellationToken)!;
@@ -298,7 +298,7 @@ namespace BelriZo.Service.Services
             /// <summary>
             /// Interval in seconds, 30 by default.
             /// </summary>
-            public int PollingInterval { get; set; } = Convert.ToInt32(TimeSpan.FromSeconds(30).TotalSeconds);
+            public int PollingInterval { get; set; } = 30;
             public int RetryCount { get; set; } = 10;
             public DateTime ExpirationTime { get; set; }
             public string DebugFileName { get; set; }

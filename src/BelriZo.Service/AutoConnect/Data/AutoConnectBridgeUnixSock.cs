@@ -76,8 +76,8 @@ namespace BelriZo.Service.AutoConnect.Data
         {
             try
             {
-                var id1 = await _socketHandler.TriggerUpdatePrinters($"{sessionId}", UserId);
-                return (id1, 0);
+                var returnValue = await _socketHandler.TriggerUpdatePrinters($"{sessionId}", UserId);
+                return (returnValue, 0);
             }
             catch (Exception e)
             {

@@ -159,7 +159,7 @@ namespace BelriZo.Service.AutoConnect.Data
         private async Task Write(Socket sock, string s)
         {
             using var cancellationTokenSource = CreateTimedOutCancellationTokenSource();
-            byte[] buffer = System.Text.Encoding.UTF8.GetBytes(s);
+            byte[] buffer = Encoding.UTF8.GetBytes(s);
             Log.Debug(
                 "Writing UTF16 string as UTF8 byte array via unix socket. Byte size: {ByteSize}",
                 buffer.Length);
@@ -187,7 +187,7 @@ namespace BelriZo.Service.AutoConnect.Data
             using var cancellationTokenSource = CreateTimedOutCancellationTokenSource();
 
             var sock = new Socket(AddressFamily.Unix, SocketType.Stream,
-                                  System.Net.Sockets.ProtocolType.IP);
+                                  ProtocolType.IP);
 
             await sock.ConnectAsync(new UnixDomainSocketEndPoint(AutoConnectSocket),
                                     cancellationTokenSource.Token);
@@ -210,7 +210,7 @@ namespace BelriZo.Service.AutoConnect.Data
 
             Socket socket =
                 new Socket(AddressFamily.Unix, SocketType.Stream,
-                           System.Net.Sockets.ProtocolType.IP);
+                           ProtocolType.IP);
             socket.Bind(new UnixDomainSocketEndPoint(socketAddr));
             socket.Listen();
             const int chmodPermissions_Owner =
@@ -330,7 +330,7 @@ namespace BelriZo.Service.AutoConnect.Data
                 if (payload is string)
                    await Write(sock, (payload as string)!);
                 else 
-                    await Write(sock, (object)payload);
+                    await Write(sock, payload);
             }
         }
         
