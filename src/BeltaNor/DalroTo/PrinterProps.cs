@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.Json;
 using BeltaNor.Models;
 using Serilog;
+using static BeltaNor.DalroTo.DEVMODEDEFINES;
 #pragma warning disable CS8600
 #pragma warning disable CS8604
 #pragma warning disable CS8625
@@ -18,8 +19,8 @@ namespace BeltaNor.DalroTo
     public class PrinterProps
     {
         /// <summary>
-        /// Same character that SetZeroBorder writes as (char)182 and that the paper parsers search
-        /// for; keep them in step.
+        /// Same character that SetZeroBorder writes and that the paper parsers search for; keep them
+        /// in step.
         /// </summary>
         public const short PAPERS_SEPERATOR = 0x00b6; /* = unicode: '¶' */
         public const short COLOR_UNDEFINED = 0;
@@ -193,36 +194,36 @@ namespace BeltaNor.DalroTo
 
             // Bit 0x10 marks the sheet capacity set by STAPLE_MAX_ID; the bit values here must
             // match the ones set in SetOptionsExCapabilities.
-            if ((tpDevMode.dwFields & PUNCH_DEFAULT_ID) != 0)
+            if ((tpDevMode.dwFields & (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_STAPLE_SHEETCAP) != 0)
             {
                 tpProps.tpDm.STAPLING_dwSheetCapacity = tpDevMode.stapling.dwSheetCapacity;
             }
-            if ((tpDevMode.dwFields & 0x4U) != 0)
+            if ((tpDevMode.dwFields & (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_PUNCH) != 0)
             {
                 tpProps.tpDm.uPunching = tpDevMode.uPunching;
             }
-            if ((tpDevMode.dwFields & 0x8U) != 0)
+            if ((tpDevMode.dwFields & (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_STAPLE) != 0)
             {
                 tpProps.tpDm.STAPLING_uDocStaple = tpDevMode.stapling.uDocStaple;
             }
-            if ((tpDevMode.dwFields & STAPLE_DEFAULT_ID) != 0)
+            if ((tpDevMode.dwFields & (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_STAPLE_ANGLE) != 0)
             {
                 tpProps.tpDm.STAPLING_uAngle = (uint)tpDevMode.stapling.uAngle;
             }
             // Bit 0x40 marks the document binding set by BIND_DEFAULT_ID.
-            if ((tpDevMode.dwFields & NUP_DEFAULT_ID) != 0)
+            if ((tpDevMode.dwFields & (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_BINDING) != 0)
             {
                 tpProps.tpDm.BINDING_uDocumentBinding = tpDevMode.binding.uDocumentBinding;
             }
-            if ((tpDevMode.dwFields & 0x80U) != 0)
+            if ((tpDevMode.dwFields & (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_BINDING_GUTTER) != 0)
             {
                 tpProps.tpDm.BINDING_dwBindingGutter = tpDevMode.binding.dwBindingGutter;
             }
-            if ((tpDevMode.dwFields & 0x100U) != 0)
+            if ((tpDevMode.dwFields & (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_NUP_PAGEPERSHEET) != 0)
             {
                 tpProps.tpDm.NUP_uSheetsPerPage = tpDevMode.nup.uSheetsPerPage;
             }
-            if ((tpDevMode.dwFields & 0x200U) != 0)
+            if ((tpDevMode.dwFields & (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_NUP_DIRECTION) != 0)
             {
                 tpProps.tpDm.NUP_uPresentationDirection = tpDevMode.nup.uPresentationDirection;
             }
@@ -253,7 +254,7 @@ namespace BeltaNor.DalroTo
 
 
             // Signature word of the private devmode; set on every reset.
-            tpDevMode.dwPrivExDATA = 0x58455054;  // TPEX
+            tpDevMode.dwPrivExDATA = TPDEVMODE_SIGNATUREEX;
             tpDevMode.dwFields = 0x0;
             tpDevMode.uPunching = 0x0;
             // MaxValue here matches the TPDM sentinel, but it is only copied out once bit 0x10 is
@@ -410,14 +411,14 @@ namespace BeltaNor.DalroTo
                 int.TryParse(str[0], out var iVal);
                 // 0..2 matches COLOR_UNDEFINED, COLOR_MONOCHROME and COLOR_COLOR; anything else,
                 // including text that fails to parse, becomes 0.
-                if (iVal >= 0 && iVal <= 2)
+                if (iVal >= COLOR_UNDEFINED && iVal <= COLOR_COLOR)
                 {
                     m_iDmColor = iVal;
                 }
                 else
                 {
                     Log.Error("dmColor from Client is not within specification!");
-                    m_iDmColor = 0;
+                    m_iDmColor = COLOR_UNDEFINED;
                 }
             }
             else
@@ -480,7 +481,7 @@ namespace BeltaNor.DalroTo
                         break;
                     case STAPLE_MAX_ID:
                         tpDevMode.stapling.dwSheetCapacity = optionValue;
-                        tpDevMode.dwFields |= PUNCH_DEFAULT_ID;
+                        tpDevMode.dwFields |= (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_STAPLE_SHEETCAP;
                         break;
                     case BIND_CAPS_ID:
                         m_dwBindCaps = optionValue;
@@ -501,31 +502,31 @@ namespace BeltaNor.DalroTo
                         // Byte and short casts keep only the low bits, so a value of 0x1FF stores
                         // 0xFF.
                         tpDevMode.uPunching = (Byte)optionValue;
-                        tpDevMode.dwFields |= 0x4U;
+                        tpDevMode.dwFields |= (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_PUNCH;
                         break;
                     case STAPLE_DEFAULT_ID:
                         tpDevMode.stapling.uDocStaple = (Byte)optionValue;
-                        tpDevMode.dwFields |= 0x8U;
+                        tpDevMode.dwFields |= (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_STAPLE;
                         break;
                     case STAPLE_ANGLE_ID:
                         tpDevMode.stapling.uAngle = (short)optionValue;
-                        tpDevMode.dwFields |= STAPLE_DEFAULT_ID;
+                        tpDevMode.dwFields |= (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_STAPLE_ANGLE;
                         break;
                     case BIND_DEFAULT_ID:
                         tpDevMode.binding.uDocumentBinding = (Byte)optionValue;
-                        tpDevMode.dwFields |= NUP_DEFAULT_ID;
+                        tpDevMode.dwFields |= (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_BINDING;
                         break;
                     case BIND_GUTTER_DEFAULT_ID:
                         tpDevMode.binding.dwBindingGutter = optionValue;
-                        tpDevMode.dwFields |= 0x80U;
+                        tpDevMode.dwFields |= (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_BINDING_GUTTER;
                         break;
                     case NUP_DEFAULT_ID:
                         tpDevMode.nup.uSheetsPerPage = (Byte)optionValue;
-                        tpDevMode.dwFields |= 0x100U;
+                        tpDevMode.dwFields |= (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_NUP_PAGEPERSHEET;
                         break;
                     case NUP_DIR_DEFAULT_ID:
                         tpDevMode.nup.uPresentationDirection = (Byte)optionValue;
-                        tpDevMode.dwFields |= 0x200U;
+                        tpDevMode.dwFields |= (uint)TPE_EXT_DEVMOD_FIELD_MASK.TP_EDF_MASK_NUP_DIRECTION;
                         break;
                     default:
                         Log.Error($"Option Capability: [{optionId}:{optionValue}] is not defined!");
@@ -554,7 +555,7 @@ namespace BeltaNor.DalroTo
                     string[] initalSplit = paperString.Split(',');
                     if (initalSplit.Length >= 3)
                     {
-                        string newString = $"{paperString}{(char)182}0,0,{Convert.ToInt32(initalSplit[1])},{Convert.ToInt32(initalSplit[2])}";
+                        string newString = $"{paperString}{(char)PAPERS_SEPERATOR}0,0,{Convert.ToInt32(initalSplit[1])},{Convert.ToInt32(initalSplit[2])}";
                         paperList.Add(newString);
                     }
                 }
