@@ -2,7 +2,6 @@ using System.Text.Json;
 
 using BelriZo.Core.AutoConnect.Data.Retriever;
 using Serilog;
-using A = BelriZo.Core.AutoConnect.Data.Retriever;
 
 namespace PPDGen
 {

@@ -8,6 +8,7 @@ using BelriZo.Core.AutoConnect.Data.Retriever;
 using BeltaNor.DalroTo; //TPRIVATEDEVMODEEX2, TPRIVATEDEVMODEEX3, PrinterProps
 using Serilog; //Log
 using Serilog.Events;
+using static BeltaNor.DalroTo.DEVMODEDEFINES;
 
 namespace PPDGen
 {
@@ -157,7 +158,7 @@ namespace PPDGen
                 string sContent = "";
                 switch (sCap)
                 {
-                    case "color":
+                    case TemplateLib.FEATURE_PAGE_OUTPUT_COLOR:
                         Log.Information("Adding Page Output Color ...");
                         // AddColor2Ppd rewrites the placeholders in everything built so far, so it
                         // has to run after the header has been added.
@@ -165,7 +166,7 @@ namespace PPDGen
                         sContent = AddColorMode2PPD(iColor: props.m_iDmColor, sNumColors: props.m_strNumColors);
                         sPpdFileContent += sContent;
                         break;
-                    case "Duplex":
+                    case TemplateLib.FEATURE_DUPLEX:
                         Log.Information("Adding Duplex ...");
                         // The duplex flags come from objJson.options, not from props.
                         sContent = AddDuplex2Ppd(iDuplexValue: objJson.options);
@@ -178,7 +179,7 @@ namespace PPDGen
                             Log.Information($"Duplex capability is not supported (Duplex = {objJson.options}). No Duplex capability added into PPD file.");
                         }
                         break;
-                    case "Papers":
+                    case TemplateLib.FEATURE_PAGE_MEDIASIZE:
                         Log.Information("Processing Paper Sizes ...");
                         // An empty paper list shows up as a single blank entry. It is the only
                         // condition that sets iErrCode and stops the feature loop.
@@ -217,7 +218,7 @@ namespace PPDGen
                             }
                         }
                         break;
-                    case "Resolutions":
+                    case TemplateLib.FEATURE_PAGE_RESOLUTION:
                         Log.Information("Adding Page resolutions ...");
                         // Max() != "" holds when at least one entry is non-empty, because any
                         // non-empty string sorts after "".
@@ -238,7 +239,7 @@ namespace PPDGen
                             Log.Information("Resolution list is empty.");
                         }
                         break;
-                    case "Trays":
+                    case TemplateLib.FEATURE_JOB_INPUT_BIN:
                         Log.Information("Adding Input Bins ...");
                         if (props.m_strTrays.Length != 0 && props.m_strTrays.Max() != "")
                         {
@@ -257,7 +258,7 @@ namespace PPDGen
                             Log.Information("Tray list is empty.");
                         }
                         break;
-                    case "N-UP":
+                    case TemplateLib.FEATURE_PAGE_NUP:
                         Log.Information("Adding NUp ...");
                         if (props.m_dwNUpPossibilities > 0)
                         {
@@ -292,7 +293,7 @@ namespace PPDGen
                             Log.Information("NUp capability is not available.");
                         }
                         break;
-                    case "Punching":
+                    case TemplateLib.FEATURE_PANCHING:
                         Log.Information("Adding Punching capability...");
                         if (props.m_dwPunchCaps > 0)
                         {
@@ -311,7 +312,7 @@ namespace PPDGen
                             Log.Information("Punching capability is not available.");
                         }
                         break;
-                    case "Stapling":
+                    case TemplateLib.FEATURE_STAPLE:
                         Log.Information("Adding Stapling capability...");
                         if (props.m_dwStapleCaps > 0)
                         {
@@ -399,7 +400,7 @@ namespace PPDGen
         /// </summary>
         static string AddColor2Ppd(int iColor, string sNumColors, string sFileContent)
         {
-            if (iColor == 2 || iColor == 1)
+            if (iColor == PrinterProps.COLOR_COLOR || iColor == PrinterProps.COLOR_MONOCHROME)
             {
                 sFileContent = sFileContent.Replace("%COLOR_DEVICE%", "True");
                 sFileContent = sFileContent.Replace("%COLOR_SPACE%", "RGB");
@@ -421,7 +422,7 @@ namespace PPDGen
         {
             string sDuplexBody = "";
 
-            if ((iDuplexValue & 1) == 1)
+            if ((iDuplexValue & PrinterProps.PROP_SIMPLEX) == PrinterProps.PROP_SIMPLEX)
             {
                 //Duplexing is not definitely supported by the printer driver.
                 return sDuplexBody;
@@ -432,17 +433,17 @@ namespace PPDGen
                               "*OrderDependency: 20 AnySetup *Duplex\r\n" +
                               "*DefaultDuplex: %DEFAULT_OPTION%\r\n";
 
-                if ((iDuplexValue & 2) == 2)
+                if ((iDuplexValue & PrinterProps.PROP_DUPLEX_SIMPLEX) == PrinterProps.PROP_DUPLEX_SIMPLEX)
                 {
                     // After this replacement the placeholder is gone, so the later bit checks
                     // cannot change the default.
                     sDuplexBody = sDuplexBody.Replace("%DEFAULT_OPTION%", "None");
                 }
-                if ((iDuplexValue & 4) == 4)
+                if ((iDuplexValue & PrinterProps.PROP_DUPLEX_HORIZONTAL) == PrinterProps.PROP_DUPLEX_HORIZONTAL)
                 {
                     sDuplexBody = sDuplexBody.Replace("%DEFAULT_OPTION%", "DuplexNoTumble");
                 }
-                if ((iDuplexValue & 8) == 8)
+                if ((iDuplexValue & PrinterProps.PROP_DUPLEX_VERTICAL) == PrinterProps.PROP_DUPLEX_VERTICAL)
                 {
                     sDuplexBody = sDuplexBody.Replace("%DEFAULT_OPTION%", "DuplexTumble");
                 }
@@ -496,7 +497,7 @@ namespace PPDGen
             {
                 // attribValues is reused across options. This works because SplitPaperSizeData
                 // rewrites all eight fields on success.
-                if (SplitPaperSizeData(attribValues: ref attribValues, sOption: sOption.ToString()))
+                if (SplitPaperSizeData(attribValues: ref attribValues, sOption: sOption))
                 {
                     // The duplicate check is a linear search, so sorting the list does not affect
                     // the result.
@@ -534,7 +535,7 @@ namespace PPDGen
                 }
                 else
                 {
-                    Log.Error($"Some data of the PaperSize defined as '{sOption.ToString()}' is missing. The PaperSize ignored and the process resumed. " +
+                    Log.Error($"Some data of the PaperSize defined as '{sOption}' is missing. The PaperSize ignored and the process resumed. " +
                               $"Error Code = {Convert.ToInt32(ErrorHandling.ErrCodes.PPDGEN_ERROR_MISSING_DATA)}");
                     continue;
                 }
@@ -566,7 +567,7 @@ namespace PPDGen
 
             foreach (string sOption in options)
             {
-                if (SplitPaperSizeData(attribValues: ref attribValues, sOption: sOption.ToString()))
+                if (SplitPaperSizeData(attribValues: ref attribValues, sOption: sOption))
                 {
                     addedOffsetID.Sort();
 
@@ -619,7 +620,7 @@ namespace PPDGen
 
             foreach (string sOption in options)
             {
-                if (SplitPaperSizeData(attribValues: ref attribValues, sOption: sOption.ToString()))
+                if (SplitPaperSizeData(attribValues: ref attribValues, sOption: sOption))
                 {
                     addedOffsetID.Sort();
 
@@ -687,7 +688,7 @@ namespace PPDGen
 
             foreach (string sOption in options)
             {
-                if (SplitPaperSizeData(attribValues: ref attribValues, sOption: sOption.ToString()))
+                if (SplitPaperSizeData(attribValues: ref attribValues, sOption: sOption))
                 {
                     addedOffsetID.Sort();
 
@@ -856,7 +857,7 @@ namespace PPDGen
 
             foreach (string sOption in options)
             {
-                sValues = sOption.ToString().Split(delimiterChars);
+                sValues = sOption.Split(delimiterChars);
 
                 if (string.IsNullOrEmpty(sDefault))
                 {
@@ -864,7 +865,7 @@ namespace PPDGen
                 }
                 else
                 {
-                    string[] sValuesDef = sDefault.ToString().Split(delimiterChars);
+                    string[] sValuesDef = sDefault.Split(delimiterChars);
                     sTrayHeader = sTrayHeader.Replace("%DEFAULT_OPTION%", sValuesDef[0]);
                 }
 
@@ -935,7 +936,7 @@ namespace PPDGen
 
             if (iSheetsPerPage > 0)
             {
-                sContent = sContent.Replace("%DEFAULT_OPTION%", Convert.ToInt32(iSheetsPerPage) + "up");
+                sContent = sContent.Replace("%DEFAULT_OPTION%", iSheetsPerPage + "up");
             }
             else
             {
@@ -1103,12 +1104,12 @@ namespace PPDGen
         }
 
         /// <summary>
-        /// Returns nothing for DMCOLOR_UNKNOWN. For any other value, both choices are listed, and
-        /// "Color" is the default only when iColor is 2.
+        /// Returns nothing for COLOR_UNDEFINED. For any other value, both choices are listed, and
+        /// "Color" is the default only for COLOR_COLOR.
         /// </summary>
         static string AddColorMode2PPD(int iColor, string sNumColors)
         {
-            if (iColor == 0) //DMCOLOR_UNKNOWN
+            if (iColor == PrinterProps.COLOR_UNDEFINED)
             {
                 return "";
             }
@@ -1118,7 +1119,7 @@ namespace PPDGen
                                     "*OrderDependency: 120 AnySetup *ColorMode\r\n" +
                                     "*DefaultColorMode: %DEFAULT_OPTION%  \r\n";
             
-            sColorModeBody = sColorModeBody.Replace("%DEFAULT_OPTION%", iColor == 2 ? "Color" : "Grayscale"); //DMCOLOR_COLOR
+            sColorModeBody = sColorModeBody.Replace("%DEFAULT_OPTION%", iColor == PrinterProps.COLOR_COLOR ? "Color" : "Grayscale");
 
             string sColorMode = TemplateLib.PpdColorTemplate;
             sColorMode = sColorMode.Replace("%COLOR_MODE_ID%", "Color");
@@ -1146,22 +1147,22 @@ namespace PPDGen
                                "*RIPunch 0/Off: \"<< /Punch 0 >> setpagedevice\"\r\n";
             sPunching = sPunching.Replace("%DEFAULT_OPTION%", DM.uPunching.ToString());
 
-            if ((iPunching & 1u) == 1u)
+            if ((iPunching & (uint)TPOG_CAPABILITY_PUNCH.CAPABILITY_PUNCH_LEFTEDGE) == (uint)TPOG_CAPABILITY_PUNCH.CAPABILITY_PUNCH_LEFTEDGE)
             {
                 sPunching = BuildPunchBody(sPunchValue: "1", sContent: sPunching, iPunching: iPunching, DM: DM);
             }
 
-            if ((iPunching & 2u) == 2u)
+            if ((iPunching & (uint)TPOG_CAPABILITY_PUNCH.CAPABILITY_PUNCH_RIGHTEDGE) == (uint)TPOG_CAPABILITY_PUNCH.CAPABILITY_PUNCH_RIGHTEDGE)
             {
                 sPunching = BuildPunchBody(sPunchValue: "2", sContent: sPunching, iPunching: iPunching, DM: DM);
             }
 
-            if ((iPunching & 4u) == 4u)
+            if ((iPunching & (uint)TPOG_CAPABILITY_PUNCH.CAPABILITY_PUNCH_TOPEDGE) == (uint)TPOG_CAPABILITY_PUNCH.CAPABILITY_PUNCH_TOPEDGE)
             {
                 sPunching = BuildPunchBody(sPunchValue: "4", sContent: sPunching, iPunching: iPunching, DM: DM);
             }
 
-            if ((iPunching & 8u) == 8u)
+            if ((iPunching & (uint)TPOG_CAPABILITY_PUNCH.CAPABILITY_PUNCH_BOTTOMEDGE) == (uint)TPOG_CAPABILITY_PUNCH.CAPABILITY_PUNCH_BOTTOMEDGE)
             {
                 sPunching = BuildPunchBody(sPunchValue: "8", sContent: sPunching, iPunching: iPunching, DM: DM);
             }
@@ -1267,41 +1268,41 @@ namespace PPDGen
                                "*StapleLocation 0/Off: \"<< /Staple 0 >> setpagedevice\"\r\n";
             sStapling = sStapling.Replace("%DEFAULT_OPTION%", DM.stapling.uDocStaple.ToString());
 
-            if ((iStapling & 1u) == 1u)
+            if ((iStapling & (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_TOPLEFT) == (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_TOPLEFT)
             {
-                sStapling = BuildStapleBody(sStapleValue: "1", sContent: sStapling, iPunching: iStapling, DM: DM);
+                sStapling = BuildStapleBody(sStapleValue: "1", sContent: sStapling, iStapling: iStapling, DM: DM);
             }
-            if ((iStapling & 2u) == 2u)
+            if ((iStapling & (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_TOPRIGHT) == (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_TOPRIGHT)
             {
-                sStapling = BuildStapleBody(sStapleValue: "2", sContent: sStapling, iPunching: iStapling, DM: DM);
+                sStapling = BuildStapleBody(sStapleValue: "2", sContent: sStapling, iStapling: iStapling, DM: DM);
             }
-            if ((iStapling & 4u) == 4u)
+            if ((iStapling & (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_BOTTOMLEFT) == (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_BOTTOMLEFT)
             {
-                sStapling = BuildStapleBody(sStapleValue: "4", sContent: sStapling, iPunching: iStapling, DM: DM);
+                sStapling = BuildStapleBody(sStapleValue: "4", sContent: sStapling, iStapling: iStapling, DM: DM);
             }
-            if ((iStapling & 8u) == 8u)
+            if ((iStapling & (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_BOTTOMRIGHT) == (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_BOTTOMRIGHT)
             {
-                sStapling = BuildStapleBody(sStapleValue: "8", sContent: sStapling, iPunching: iStapling, DM: DM);
+                sStapling = BuildStapleBody(sStapleValue: "8", sContent: sStapling, iStapling: iStapling, DM: DM);
             }
-            if ((iStapling & 0x10u) == 0x10u)
+            if ((iStapling & (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_DUALLEFT) == (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_DUALLEFT)
             {
-                sStapling = BuildStapleBody(sStapleValue: "10", sContent: sStapling, iPunching: iStapling, DM: DM);
+                sStapling = BuildStapleBody(sStapleValue: "10", sContent: sStapling, iStapling: iStapling, DM: DM);
             }
-            if ((iStapling & 0x20u) == 0x20u)
+            if ((iStapling & (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_DUALRIGHT) == (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_DUALRIGHT)
             {
-                sStapling = BuildStapleBody(sStapleValue: "20", sContent: sStapling, iPunching: iStapling, DM: DM);
+                sStapling = BuildStapleBody(sStapleValue: "20", sContent: sStapling, iStapling: iStapling, DM: DM);
             }
-            if ((iStapling & 0x40u) == 0x40u)
+            if ((iStapling & (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_DUALTOP) == (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_DUALTOP)
             {
-                sStapling = BuildStapleBody(sStapleValue: "40", sContent: sStapling, iPunching: iStapling, DM: DM);
+                sStapling = BuildStapleBody(sStapleValue: "40", sContent: sStapling, iStapling: iStapling, DM: DM);
             }
-            if ((iStapling & 0x80u) == 0x80u)
+            if ((iStapling & (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_DUALBOTTOM) == (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_DUALBOTTOM)
             {
-                sStapling = BuildStapleBody(sStapleValue: "80", sContent: sStapling, iPunching: iStapling, DM: DM);
+                sStapling = BuildStapleBody(sStapleValue: "80", sContent: sStapling, iStapling: iStapling, DM: DM);
             }
-            if ((iStapling & 0x100u) == 0x100u)
+            if ((iStapling & (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_SADDLESTICH) == (uint)TPOG_CAPABILITY_DOCUMENTSTAPLE.CAPABILITY_DSTAPLE_SADDLESTICH)
             {
-                sStapling = BuildStapleBody(sStapleValue: "100", sContent: sStapling, iPunching: iStapling, DM: DM);
+                sStapling = BuildStapleBody(sStapleValue: "100", sContent: sStapling, iStapling: iStapling, DM: DM);
             }
 
             sStapling += "*CloseUI: *StapleLocation" + Environment.NewLine;
@@ -1312,7 +1313,7 @@ namespace PPDGen
         /// Maps the staple value to a label. Angle and position come from the device mode, so they
         /// are the same in every emitted choice.
         /// </summary>
-        static string BuildStapleBody(string sStapleValue, string sContent, UInt32 iPunching, TPRIVATEDEVMODEEX3 DM)
+        static string BuildStapleBody(string sStapleValue, string sContent, UInt32 iStapling, TPRIVATEDEVMODEEX3 DM)
         {
             string sStaplingBody = "";
             string sTemplateName = "";
@@ -1355,7 +1356,7 @@ namespace PPDGen
             sStaplingBody = sStaplingBody.Replace("%STAPLE_ID%", sStapleValue);
             sStaplingBody = sStaplingBody.Replace("%STAPLE_NAME%", sTemplateName);
             sStaplingBody = sStaplingBody.Replace("%STAPLE_ANGEL%", DM.stapling.uAngle.ToString());
-            sStaplingBody = sStaplingBody.Replace("%STAPLE_POSITION%", Convert.ToInt32(DM.stapling.uDocStaple).ToString());
+            sStaplingBody = sStaplingBody.Replace("%STAPLE_POSITION%", DM.stapling.uDocStaple.ToString());
 
             return sContent + sStaplingBody;
         }
